@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace TanksMP
+{
+    /// <summary>
+    /// Has no fields or methods.
+    /// </summary>
+    public class NetworkMigrationManagerCustom : MonoBehaviour
+    {
+    }
+}
