@@ -11,7 +11,7 @@ namespace Assets.Scripts.Utilities
             return string.Format("{0:D2}:{1:D2}:{2:D2}", t.Hours, t.Minutes, t.Seconds);
         }
 
-        public static string GetFormatTimeMSFromSeconds(float seconds)
+        public static string GetFormatTimeMSFromSeconds(this float seconds)
         {
             TimeSpan t = TimeSpan.FromSeconds(seconds);
             return string.Format("{0:D2}:{1:D2}", t.Minutes, t.Seconds);
@@ -29,7 +29,7 @@ namespace Assets.Scripts.Utilities
             return string.Format("{0:D2}m {1:D2}s", t.Minutes, t.Seconds);
         }
 
-        public static string GetFormatHMFromSeconds(float seconds)
+        public static string GetFormatHMFromSeconds(this float seconds)
         {
             TimeSpan t = TimeSpan.FromSeconds(seconds);
             return string.Format("{0:D2}h {1:D2}m", t.Hours, t.Minutes);

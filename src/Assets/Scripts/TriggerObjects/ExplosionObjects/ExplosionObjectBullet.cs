@@ -1,4 +1,5 @@
 using UnityEngine;
+using TanksMP;
 
 namespace Assets.Scripts.TriggerObjects.ExplosionObjects
 {

@@ -1,0 +1,79 @@
+using Assets.Scripts.Framework;
+using Assets.Scripts.Framework.Rewards;
+using Assets.Scripts.IAP;
+using UnityEngine;
+
+namespace Assets.Scripts.Data
+{
+    /// <summary>
+    /// Rewards given at the end of a match: gold for taking part or winning and for kills, plus
+    /// experience.
+    /// </summary>
+    public class BattleRewardLibrary : PersistentSingleton<BattleRewardLibrary>
+    {
+        [SerializeField]
+        private CurrencyReward ParticipationReward;
+
+        [SerializeField]
+        private CurrencyReward WinReward;
+
+        [SerializeField]
+        private CurrencyReward KillReward;
+
+        [SerializeField]
+        private CurrencyReward DoubleKillReward;
+
+        [SerializeField]
+        private CurrencyReward TripleKillReward;
+
+        /// <summary>
+        /// Its Amount is the base experience of a match.
+        /// </summary>
+        [SerializeField]
+        private ExperienceReward ExperienceReward;
+
+        private ExperienceReward _baseOf;
+        private int _baseExperience;
+
+        public IReward GeParticipationReward()
+        {
+            return ParticipationReward;
+        }
+
+        public IReward GetWinReward()
+        {
+            return WinReward;
+        }
+
+        public IReward GetKillReward()
+        {
+            return KillReward;
+        }
+
+        public IReward GetDoubleReward()
+        {
+            return DoubleKillReward;
+        }
+
+        public IReward GetTripleReward()
+        {
+            return TripleKillReward;
+        }
+
+        /// <summary>
+        /// The experience reward with its base amount: GameOverDialog writes the match total onto
+        /// it, so the base is kept here and put back on every call.
+        /// </summary>
+        public IReward GetExpercienceReward()
+        {
+            if (_baseOf != ExperienceReward)
+            {
+                _baseOf = ExperienceReward;
+                _baseExperience = ExperienceReward.GetAmount();
+            }
+
+            ExperienceReward.SetAmount(_baseExperience);
+            return ExperienceReward;
+        }
+    }
+}

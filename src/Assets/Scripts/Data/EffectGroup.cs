@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+
+namespace Assets.Scripts.Data
+{
+    /// <summary>
+    /// Effect prefabs of one map theme.
+    /// </summary>
+    [Serializable]
+    public class EffectGroup
+    {
+        public MapType Type;
+        public GameObject TankTrackEffect;
+        public GameObject TankExplosion;
+        public GameObject SmallExplosion;
+        public GameObject MediumExplosion;
+        public GameObject LargeExplosion;
+        public GameObject ExtraLargeExplosion;
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Data
+{
+    public enum TankType
+    {
+        Light,
+        Medium,
+        Heavy
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Framework
+{
+    public enum PriceCurrency
+    {
+        Gold,
+        Crystals,
+        Energy
+    }
+}

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using Assets.Scripts.Data;
+using Assets.Scripts.Framework;
+using Assets.Scripts.UI;
+using TanksMP;
+using UnityEngine;
+using UnityEngine.Purchasing;
+
+namespace Assets.Scripts.IAP
+{
+    /// <summary>
+    /// The one store: real-money items, the scene's tank products and gold packs bought for crystals.
+    /// Lives on the object tagged "IapManager".
+    /// </summary>
+    public class IAPManager : MonoBehaviour, IStoreListener
+    {
+        public List<IAPItemDefinition> IAPItems;
+        public List<CurrencyItemDefinition> GoldItems;
+
+        /// <summary>
+        /// Tells the player about a failed purchase; searched in the scene when not set.
+        /// </summary>
+        [SerializeField]
+        protected MessageDialog MessageDialog;
+
+        private IStoreController _controller;
+        private IExtensionProvider _extensions;
+
+        public bool Initialized { get; private set; }
+
+        public List<IAPItem> AvailableItems { get; private set; } = new List<IAPItem>();
+
+        public List<CurrencyItem> AvailableGoldItems { get; private set; } = new List<CurrencyItem>();
+
+        /// <summary>
+        /// Runs in Start so the data file and the scene's IAPProducts are in place.
+        /// </summary>
+        private void Start()
+        {
+            foreach (CurrencyItemDefinition definition in GoldItems)
+            {
+                AvailableGoldItems.Add(new CurrencyItem { Definition = definition });
+            }
+
+            var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+            foreach (IAPItemDefinition definition in IAPItems)
+            {
+                builder.AddProduct(definition.BaseID, ProductType.Consumable);
+            }
+            foreach (IAPProduct product in FindObjectsOfType<IAPProduct>())
+            {
+                builder.AddProduct(product.id, product.type);
+            }
+            UnityPurchasing.Initialize(this, builder);
+        }
+
+        public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+        {
+            _controller = controller;
+            _extensions = extensions;
+            foreach (IAPItemDefinition definition in IAPItems)
+            {
+                // Items the store cannot sell are not listed.
+                Product product = controller.products.WithID(definition.BaseID);
+                if (product != null && product.availableToPurchase)
+                {
+                    AvailableItems.Add(new IAPItem { Definition = definition, InternalProduct = product });
+                }
+            }
+            Initialized = true;
+        }
+
+        public void OnInitializeFailed(InitializationFailureReason error)
+        {
+            Debug.LogWarning("Store initialization failed: " + error);
+        }
+
+        /// <summary>
+        /// Buys an IAPItem or a tank product by id; ProcessPurchase or OnPurchaseFailed answers.
+        /// </summary>
+        public void PurchaseItem(string id)
+        {
+            Product product = Initialized ? _controller.products.WithID(id) : null;
+            if (product == null)
+            {
+                ShowMessage("PURCHASE FAILED");
+                return;
+            }
+            _controller.InitiatePurchase(product);
+        }
+
+        /// <summary>
+        /// Restored products come back through ProcessPurchase.
+        /// </summary>
+        public void RestoreTransactions()
+        {
+            if (!Initialized)
+            {
+                ShowMessage("STORE IS NOT AVAILABLE");
+                return;
+            }
+            _extensions.GetExtension<IAppleExtensions>().RestoreTransactions(result => Debug.Log("Restore transactions: " + result));
+        }
+
+        /// <summary>
+        /// Awards a paid shop item (the offer also marks the starter pack bought); any other id is a
+        /// tank product and goes to UnityIAPManager.
+        /// </summary>
+        public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
+        {
+            string id = args.purchasedProduct.definition.id;
+            IAPItem item = AvailableItems.Find(i => i.ID == id);
+            if (item == null)
+            {
+                UnityIAPManager.Purchased(id);
+                return PurchaseProcessingResult.Complete;
+            }
+
+            ProgressManager progress = Singleton<ProgressManager>.Instance;
+            item.Award();
+            if (item.IsOffer())
+            {
+                progress.BuyStarterPack();
+            }
+            progress.SaveData();
+            return PurchaseProcessingResult.Complete;
+        }
+
+        public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
+        {
+            Debug.Log("Purchase failed: " + (product != null ? product.definition.id : "?") + ", " + failureReason);
+            ShowMessage("PURCHASE FAILED");
+        }
+
+        /// <summary>
+        /// Gold for crystals: awards and saves when the crystals suffice, else runs notHaveCrystals.
+        /// </summary>
+        public void BuyGold(string id, Action notHaveCrystals)
+        {
+            CurrencyItem item = AvailableGoldItems.Find(i => i.ID == id);
+            if (item == null)
+            {
+                return;
+            }
+            if (item.CheckPrice())
+            {
+                item.Award();
+                Singleton<ProgressManager>.Instance.SaveData();
+            }
+            else if (notHaveCrystals != null)
+            {
+                notHaveCrystals();
+            }
+        }
+
+        private void ShowMessage(string text)
+        {
+            MessageDialog dialog = MessageDialog != null ? MessageDialog : FindObjectOfType<MessageDialog>();
+            if (dialog != null)
+            {
+                dialog.Show(text);
+            }
+            else
+            {
+                Debug.Log(text);
+            }
+        }
+    }
+}

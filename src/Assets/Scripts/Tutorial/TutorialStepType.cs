@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Tutorial
+{
+    public enum TutorialStepType
+    {
+        SelectOtherBooster
+    }
+}

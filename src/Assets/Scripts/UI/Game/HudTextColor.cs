@@ -1,0 +1,10 @@
+namespace Assets.Scripts.UI.Game
+{
+    public enum HudTextColor
+    {
+        White,
+        Yellow,
+        Red,
+        Green
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.Scripts.UI.Garage
+{
+    public enum GarageCategory
+    {
+        Color,
+        Decoration
+    }
+}

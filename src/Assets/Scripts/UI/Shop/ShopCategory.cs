@@ -1,0 +1,10 @@
+namespace Assets.Scripts.UI.Shop
+{
+    public enum ShopCategory
+    {
+        Crystals,
+        Gold,
+        Boosters,
+        Offers
+    }
+}

@@ -1,0 +1,84 @@
+using Assets.Scripts.Data;
+using ExitGames.Client.Photon;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace TanksMP
+{
+    /// <summary>
+    /// Starts a match: opens the room, loads the map and, once the map is there, spawns the local
+    /// player's selected tank. Lives in the Menu scene and persists.
+    /// </summary>
+    public class NetworkManagerCustom : MonoBehaviour
+    {
+        public int CanConnectMinTime = 30;  //seconds left when the room closes for new players
+        public int MatchTime = 180;         //seconds
+        public byte MaxPlayers = 8;
+        public string MapScene = "Desert";
+
+        static NetworkManagerCustom instance;
+        bool _spawnPending;
+
+        void Awake()
+        {
+            instance = this;
+            DontDestroyOnLoad(gameObject);
+        }
+
+        public static NetworkManagerCustom GetInstance()
+        {
+            return instance;
+        }
+
+        /// <summary>
+        /// The menu's Play button: an offline match with bots.
+        /// </summary>
+        public void Play()
+        {
+            PlayerPrefs.SetInt("TM_networkMode", 2);
+            PhotonNetwork.offlineMode = true;
+            PhotonNetwork.playerName = PlayerPrefs.GetString("TM_playerName", "Player");
+
+            RoomOptions options = new RoomOptions();
+            options.MaxPlayers = MaxPlayers;
+            options.CustomRoomProperties = new Hashtable
+            {
+                { RoomExtensions.size, new int[RoomExtensions.initialArrayLength] },
+                { RoomExtensions.score, new int[RoomExtensions.initialArrayLength] },
+                { RoomExtensions.MatchTime, MatchTime }
+            };
+            PhotonNetwork.CreateRoom(null, options, null);
+
+            _spawnPending = true;
+            SceneManager.LoadScene(MapScene);
+        }
+
+        void Update()
+        {
+            // the map has loaded once its GameManager exists
+            if (_spawnPending && SceneManager.GetActiveScene().name == MapScene && GameManager.GetInstance() != null)
+            {
+                _spawnPending = false;
+                SpawnLocalTank();
+            }
+        }
+
+        /// <summary>
+        /// The selected tank at its level, on the least filled team, as BotSpawner does for bots.
+        /// </summary>
+        void SpawnLocalTank()
+        {
+            GameManager gameManager = GameManager.GetInstance();
+            ProgressManager progress = ProgressManager.Instance;
+            TankTypeDefinition tank = TanksLibrary.Instance.GetTankDataForIndex(progress.SelectedTank);
+            int team = gameManager.GetTeamFill();
+
+            object[] data = new object[] { progress.GetTankLevel(progress.SelectedTank), true };
+            GameObject obj = PhotonNetwork.Instantiate(tank.DisplayPrefab.name, gameManager.GetSpawnPosition(team), Quaternion.identity, 0, data);
+
+            obj.GetComponent<Player>().GetView().SetTeam(team);
+            PhotonNetwork.room.AddSize(team, 1);
+            PhotonNetwork.player.SetTeam(team);
+        }
+    }
+}

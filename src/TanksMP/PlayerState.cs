@@ -1,0 +1,9 @@
+namespace TanksMP
+{
+    public enum PlayerState
+    {
+        Play = 0,
+        WaitForRespawn,
+        GameOver
+    }
+}

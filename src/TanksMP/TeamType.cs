@@ -1,0 +1,8 @@
+namespace TanksMP
+{
+    public enum TeamType
+    {
+        Red,
+        Blue
+    }
+}

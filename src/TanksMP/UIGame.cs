@@ -1,0 +1,165 @@
+using System;
+using Assets.Scripts.Data;
+using Assets.Scripts.Framework;
+using Assets.Scripts.Tutorial;
+using Assets.Scripts.UI;
+using Assets.Scripts.UI.Game;
+using Assets.Scripts.Utilities;
+using ExitGames.Client.Photon;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace TanksMP
+{
+    /// <summary>
+    /// The battle screen: HUD, score and time, death and game over texts and the end dialogs.
+    /// </summary>
+    public class UIGame : MonoBehaviour
+    {
+        public WeaponsController Weapons;
+        public KillView KillView;
+        public HudText HudText;
+
+        public GameObject LoadingScreen;
+        public GameObject DeathScreen;
+        public Text DeathText;
+        public Text SpawnDelayText;
+        public Text GameOverText;
+
+        public Text MatchTimeText;
+        public Text RedScoreText;
+        public Text BlueScoreText;
+        public Button ScoreButton;
+
+        public ScoreDialog ScoreDialog;
+        public GameOverDialog GameOverDialog;
+        public SharingDialog SharingDialog;
+
+        void Start()
+        {
+            Weapons.OnBuyBoosterClick += BuyBooster;
+            ScoreButton.onClick.AddListener(ScoreDialog.Show);
+
+            UpdateMatchInfo();
+
+            // hint of the tutorial step the player is on
+            TutorialManager tutorial = Singleton<TutorialManager>.Instance;
+            if (!tutorial.IsComplete())
+            {
+                HudText.Show(tutorial.CurrentStep.Text, HudTextColor.Yellow);
+            }
+        }
+
+        void OnPhotonCustomRoomPropertiesChanged(Hashtable propertiesThatChanged)
+        {
+            UpdateMatchInfo();
+        }
+
+        void UpdateMatchInfo()
+        {
+            MatchTimeText.text = ((float)PhotonNetwork.room.GetCurrentMatchTime()).GetFormatTimeMSFromSeconds();
+
+            Team[] teams = GameManager.GetInstance().teams;
+            int[] score = PhotonNetwork.room.GetScore();
+            for (int i = 0; i < teams.Length; i++)
+            {
+                Text scoreText = teams[i].Type == TeamType.Blue ? BlueScoreText : RedScoreText;
+                scoreText.text = score[i].ToString();
+            }
+        }
+
+        public void ShowLoadingScreen(bool show)
+        {
+            LoadingScreen.SetActive(show);
+        }
+
+        public void SetDeathText(string killerName, Team killerTeam)
+        {
+            DeathScreen.SetActive(true);
+            DeathText.text = "Killed by " + killerName + " (" + killerTeam.name + ")";
+        }
+
+        public void SetSpawnDelay(float secondsLeft)
+        {
+            DeathScreen.SetActive(true);
+            SpawnDelayText.text = ((int)Math.Ceiling(secondsLeft)).ToString();
+        }
+
+        public void DisableDeath()
+        {
+            DeathScreen.SetActive(false);
+            DeathText.text = string.Empty;
+        }
+
+        /// <summary>
+        /// winTeamIndex -1 is a draw.
+        /// </summary>
+        public void SetGameOverText(int winTeamIndex)
+        {
+            DeathScreen.SetActive(false);
+            GameOverText.gameObject.SetActive(true);
+            GameOverText.text = winTeamIndex == -1 ? "Draw!" : GameManager.GetInstance().teams[winTeamIndex].name + " wins!";
+        }
+
+        /// <summary>
+        /// The end dialogs; runs right before the disconnect, while the room can still be read.
+        /// </summary>
+        public void ShowShareDialog(int winTeamIndex)
+        {
+            Player localPlayer = GameManager.GetInstance().localPlayer;
+
+            SharingDialog.ShowIfRecording();
+            GameOverDialog.Init(localPlayer.GetView().GetTeamNew(), PhotonNetwork.player.GetKillAmount(), localPlayer.photonView.isMine);
+            GameOverDialog.Show(winTeamIndex);
+        }
+
+        /// <summary>
+        /// Completes the step if it is the current one and shows the hint of the next.
+        /// </summary>
+        public void CompleteTutorialStep(TutorialStepType step)
+        {
+            TutorialManager tutorial = Singleton<TutorialManager>.Instance;
+            if (tutorial.IsComplete())
+            {
+                return;
+            }
+
+            if (tutorial.CompleteStep(step) && !tutorial.IsComplete())
+            {
+                HudText.Show(tutorial.CurrentStep.Text, HudTextColor.Yellow);
+            }
+        }
+
+        /// <summary>
+        /// Buys a pack of the booster as the shop does, or says what is missing.
+        /// </summary>
+        void BuyBooster(WeaponType type)
+        {
+            BoosterDefinition definition = Singleton<BoostersLibrary>.Instance.GetDefinitionByType(type);
+            ProgressManager progressManager = Singleton<ProgressManager>.Instance;
+            PriceCurrency currency = definition.Reward.Price.Currency;
+            int cost = definition.Reward.Price.Cost;
+
+            if (progressManager.CanPurchase(currency, cost))
+            {
+                progressManager.RemoveCurrency(currency, cost);
+                progressManager.AddBooster(definition.Reward.Type, definition.Reward.GetAmount());
+                progressManager.SaveData();
+            }
+            else
+            {
+                HudText.Show("Not enough " + Singleton<CurrencyLibrary>.Instance.GetName(currency), HudTextColor.Red);
+            }
+        }
+
+        /// <summary>
+        /// Back to the main menu (the game over dialog's exit).
+        /// </summary>
+        public void Exit()
+        {
+            PhotonNetwork.Disconnect();
+            SceneManager.LoadScene("Menu");
+        }
+    }
+}

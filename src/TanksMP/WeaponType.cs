@@ -1,0 +1,14 @@
+namespace TanksMP
+{
+    /// <summary>
+    /// The tank's weapons: the default gun (Main, also called Standard) and the boosters.
+    /// </summary>
+    public enum WeaponType
+    {
+        Main = 0,
+        Standard = Main,
+        FirstAid = 1,
+        Rocket = 2,
+        Mortar = 3
+    }
+}
