@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using TanksMP;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -392,6 +393,22 @@ namespace Host
             if (toggle != null)
             {
                 line.Append(toggle.isOn ? " [x]" : " [ ]");
+            }
+
+            // A tank in the match: who drives it, its team, where it is and whether it is shown.
+            Player player = go.GetComponent<Player>();
+            if (player != null && player.enabled && player.GetView().viewID != 0)
+            {
+                Vector3 p = go.transform.position;
+                line.Append(" {").Append(player.GetView().GetName()).Append(", team ").Append(player.GetView().GetTeamNew())
+                    .Append(", at ").Append(p.x.ToString("0.0", CultureInfo.InvariantCulture)).Append(' ')
+                    .Append(p.z.ToString("0.0", CultureInfo.InvariantCulture));
+                Renderer body = go.GetComponentInChildren<Renderer>();
+                if (body != null && !body.enabled)
+                {
+                    line.Append(", destroyed");
+                }
+                line.Append('}');
             }
         }
     }

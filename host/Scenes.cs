@@ -82,7 +82,8 @@ namespace Host
                 sphere.isTrigger = true;
                 sphere.radius = 0.25f;
                 bullet.AddComponent<PhotonView>();
-                bullet.AddComponent<Bullet>();
+                // Flies far enough to reach a tank at its shot distance.
+                bullet.AddComponent<Bullet>().despawnDelay = 2.5f;
                 Engine.RegisterPrefab(bullet);
 
                 for (int i = 0; i < Tanks.Length; i++)
@@ -143,7 +144,12 @@ namespace Host
             sphere.isTrigger = true;
             sphere.radius = 1f;
             Model(go.transform, "Mesh", Vector3.zero, Vector3.one);
-            go.AddComponent<T>();
+            T powerup = go.AddComponent<T>();
+            var shield = powerup as ShieldPowerup;
+            if (shield != null)
+            {
+                shield.Amount = 50;
+            }
             return go;
         }
 
@@ -375,14 +381,26 @@ namespace Host
             Wired(weapons);
             Wired(Add<KillView>("KillView", ui));
             Wired(Add<HudText>("HudText", ui));
-            Wired(Add<FillObject>("FillObject", ui));
+            Wired(Add<FillObject>("FillObject", ui)).gameObject.SetActive(false);
 
-            var score = Dialog<ScoreDialog>("ScoreDialog", ui);
-            GameOver(ui);
+            // The screens the match shows and hides.
+            uiGame.LoadingScreen = Node("LoadingScreen", ui);
+            Add<Text>("Text", uiGame.LoadingScreen.transform).text = "WAITING FOR PLAYERS...";
+            uiGame.LoadingScreen.SetActive(false);
+            uiGame.DeathScreen = Node("DeathScreen", ui);
+            uiGame.DeathText = Add<Text>("DeathText", uiGame.DeathScreen.transform);
+            uiGame.SpawnDelayText = Add<Text>("SpawnDelayText", uiGame.DeathScreen.transform);
+            uiGame.DeathScreen.SetActive(false);
+            uiGame.GameOverText = Add<Text>("GameOverText", ui);
+            uiGame.GameOverText.gameObject.SetActive(false);
+            // UIGame listens to this one itself.
+            uiGame.ScoreButton = MakeButton("ScoreButton", ui, null, "SCORE");
+
+            Dialog<ScoreDialog>("ScoreDialog", ui);
+            GameOver(ui, uiGame);
             var sharing = Dialog<SharingDialog>("SharingDialog", ui);
             MakeButton("ShareButton", sharing.transform, sharing.OnShareClick, "SHARE");
             ExitDialog(ui);
-            MakeButton("ScoreButton", ui, score.Show, "SCORE");
             Wired(uiGame);
 
             var bots = new GameObject("BotSpawner").AddComponent<BotSpawner>();
@@ -391,7 +409,17 @@ namespace Host
 
             var powerups = new GameObject("PowerupSpawner");
             powerups.AddComponent<PhotonView>();
-            Wired(powerups.AddComponent<PowerupSpawner>());
+            var spawner = powerups.AddComponent<PowerupSpawner>();
+            spawner.Prefabs = new Powerup[]
+            {
+                Engine.GetPrefab("Powerup_Shield").GetComponent<ShieldPowerup>(),
+                Engine.GetPrefab("Powerup_Nitro").GetComponent<NitroPowerup>()
+            };
+            spawner.Points = new[]
+            {
+                Point("ShieldPoint", powerups.transform, new Vector3(-5f, 0f, 0f)),
+                Point("NitroPoint", powerups.transform, new Vector3(5f, 0f, 0f))
+            };
 
             Barrel(new Vector3(0f, 0f, 6f));
 
@@ -416,13 +444,24 @@ namespace Host
             return material;
         }
 
+        private static Transform Point(string name, Transform parent, Vector3 position)
+        {
+            var point = Node(name, parent).transform;
+            point.position = position;
+            return point;
+        }
+
         private static Transform Spawn(string name, Vector3 position, bool area)
         {
             var spawn = new GameObject(name);
             spawn.transform.position = position;
             if (area)
             {
-                spawn.AddComponent<BoxCollider>().size = new Vector3(8f, 1f, 8f);
+                // Only its area counts; off, so that bullets fly through it (Unity would keep it
+                // out of their way with the layer collision settings).
+                var box = spawn.AddComponent<BoxCollider>();
+                box.size = new Vector3(8f, 1f, 8f);
+                box.enabled = false;
             }
             return spawn.transform;
         }
@@ -431,7 +470,7 @@ namespace Host
         /// End of match: head text, the rewards tab (rows, totals, ad bonus) and the score tab
         /// (one list per team).
         /// </summary>
-        private static void GameOver(Transform ui)
+        private static void GameOver(Transform ui, UIGame uiGame)
         {
             var dialog = Dialog<GameOverDialog>("GameOverDialog", ui, false);
             dialog.ExpKillReward = 10;
@@ -456,7 +495,7 @@ namespace Host
             dialog.RedTeamParent = Node("RedTeamParent", dialog.BodyScore.transform).transform;
             dialog.BlueTeamHeadText = Add<Text>("BlueTeamHeadText", dialog.BodyScore.transform);
             dialog.BlueTeamParent = Node("BlueTeamParent", dialog.BodyScore.transform).transform;
-            MakeButton("MenuButton", dialog.transform, () => SceneManager.LoadScene(Menu), "MENU");
+            MakeButton("ExitButton", dialog.transform, uiGame.Exit, "MENU");
         }
 
         /// <summary>A prop that bullets blow up, hurting the tanks around it.</summary>

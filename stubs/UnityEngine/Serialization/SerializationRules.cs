@@ -91,7 +91,7 @@ namespace UnityEngine
             {
                 return false; // runtime listeners and other collections are not scene data
             }
-            if (t.IsDefined(typeof(SerializableAttribute), false) || t.Assembly == typeof(SerializationRules).Assembly)
+            if (t.IsDefined(typeof(SerializableAttribute), false) || (t.IsValueType && t.Assembly == typeof(SerializationRules).Assembly))
             {
                 return t.Namespace == null || !t.Namespace.StartsWith("System", StringComparison.Ordinal);
             }

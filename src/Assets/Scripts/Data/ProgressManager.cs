@@ -496,6 +496,14 @@ namespace Assets.Scripts.Data
         }
 
         /// <summary>
+        /// True once the player has reached a level whose level-up dialog has not been shown.
+        /// </summary>
+        public bool PlayerLevelUpDialogIsDue()
+        {
+            return _data.LastShowDialogForLevelUp < _data.PlayerLevel;
+        }
+
+        /// <summary>
         /// Records that the level-up dialog has been shown for the current level.
         /// </summary>
         public void SetPlayerLevelUpDIalogIsShowing()

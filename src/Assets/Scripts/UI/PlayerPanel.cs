@@ -12,6 +12,7 @@ namespace Assets.Scripts.UI
 		public Text Experience;
 
 		public Slider ExpSlider;
+		public PlayerLevelUpDialog LevelUpDialog;
 
 		void Start()
 		{
@@ -28,6 +29,7 @@ namespace Assets.Scripts.UI
 			ExpSlider.value = exp / (float)nextLevelExp;
 
 			NickName.text = PlayerPrefs.GetString("TM_playerName");
+			if (progress.PlayerLevelUpDialogIsDue()) LevelUpDialog.Show();
         }
 
         public void UpdateNickName()

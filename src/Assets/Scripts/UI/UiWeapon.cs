@@ -46,8 +46,8 @@ namespace Assets.Scripts.UI
             _progressManager = Singleton<ProgressManager>.Instance;
             _currentAmount = _progressManager.GetAmountBooster(Type);
             _definition = Singleton<BoostersLibrary>.Instance.GetDefinitionByType(Type);
-            _level = _progressManager.GetBoosterLevel(_definition.Reward.Type);
-            _refillTimeForeLevel = _definition.GetRefillTimeForLevel(_level);
+            _level = _progressManager.GetBoosterLevel(Type);
+            _refillTimeForeLevel = _definition != null ? _definition.GetRefillTimeForLevel(_level) : 0f;
             UpdateView();
             SelectButton.onClick.AddListener(OnSelect);
             AddButton.onClick.AddListener(OnAddBoosterClick);

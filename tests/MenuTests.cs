@@ -1,0 +1,226 @@
+using System;
+using System.Linq;
+using Assets.Scripts.Data;
+using Assets.Scripts.Framework;
+using Assets.Scripts.UI;
+using Assets.Scripts.UI.Boosters;
+using Assets.Scripts.UI.Garage;
+using Assets.Scripts.UI.Upgrade;
+using TanksMP;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The main menu's jobs, run through its panels and dialogs as the host builds them.
+    /// </summary>
+    public class MenuTests : GameTest
+    {
+        private static string TextAt(string path)
+        {
+            return Engine.Find(path).GetComponent<Text>().text;
+        }
+
+        private static GarageItem ColorItem(int index)
+        {
+            return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<GarageItem>(true))
+                .First(i => i.Category == GarageCategory.Color && i.ItemIndex == index);
+        }
+
+        [Fact]
+        public void TopBarShowsTheStartingBalances()
+        {
+            var top = Find<MainMenuTopPanel>();
+            Assert.Equal("1000", top.GoldAmount.text);
+            Assert.Equal("50", top.CrystalAmount.text);
+            Assert.Equal("10/10", top.EnergyAmount.text);
+
+            Progress.AddGold(250, true);
+            Assert.Equal("1250", top.GoldAmount.text);
+        }
+
+        [Fact]
+        public void GarageColourNeedsTheGoldAndTakesThePrice()
+        {
+            Progress.RemoveCurrency(PriceCurrency.Gold, 900);
+            Progress.RemoveCurrency(PriceCurrency.Crystals, 50);
+            Click("UI/GarageButton");
+
+            // 500 gold with 100 held and no crystals to convert.
+            ColorItem(2).Unlock();
+            Click("UI/ConfirmDialog/ConfirmButton");
+            Assert.True(Engine.Find("UI/MessageDialog").activeSelf);
+            Assert.Equal("NOT ENOUGH RESOURCES", Find<MessageDialog>().Description.text);
+            Assert.False(Progress.IsTankColorUnlocked(2));
+
+            Progress.AddGold(500, true);
+            ColorItem(2).Unlock();
+            Click("UI/ConfirmDialog/ConfirmButton");
+            Assert.True(Progress.IsTankColorUnlocked(2));
+            Assert.Equal(100, Progress.GoldAmount);
+        }
+
+        [Fact]
+        public void ShortGoldIsBoughtWithCrystalsBeforeTheUnlock()
+        {
+            Progress.RemoveCurrency(PriceCurrency.Gold, 900);
+            Click("UI/GarageButton");
+
+            ColorItem(2).Unlock();
+            Click("UI/ConfirmDialog/ConfirmButton");
+            var convert = Engine.Find("UI/ConvertResourceDialog").GetComponent<MessageDialog>();
+            Assert.True(convert.gameObject.activeSelf);
+            Assert.Equal("4", convert.ButtonText.text);
+
+            convert.OnOkClick();
+            Assert.True(Progress.IsTankColorUnlocked(2));
+            Assert.Equal(0, Progress.GoldAmount);
+            Assert.Equal(46, Progress.CrystalsAmount);
+        }
+
+        [Fact]
+        public void ProgressIsKeptAcrossTwoRuns()
+        {
+            Click("UI/GarageButton");
+            ColorItem(1).Unlock();
+            Click("UI/ConfirmDialog/ConfirmButton");
+            Progress.RemoveEnergy(1);
+
+            Restart();
+
+            Assert.True(Progress.IsTankColorUnlocked(1));
+            Assert.Equal(700, Progress.GoldAmount);
+            Assert.Equal(9, Progress.GetEnergy());
+            Assert.Equal("700", Find<MainMenuTopPanel>().GoldAmount.text);
+        }
+
+        [Fact]
+        public void LockedTankIsUnlockedOnlyWithItsPrice()
+        {
+            Click("UI/TanksButton");
+            var panel = Find<TankPreviewPanel>();
+            panel.ChangeTank(1);
+            Assert.True(panel.LockedPanel.activeSelf);
+
+            // The medium tank costs 1500 gold.
+            Click("UI/TankPreviewPanel/LockedPanel/UnlockButton");
+            Click("UI/ConfirmDialog/ConfirmButton");
+            Assert.False(Progress.IsTankUnlocked(1));
+            Assert.True(Engine.Find("UI/MessageDialog").activeSelf);
+
+            Progress.AddGold(600, true);
+            Click("UI/TankPreviewPanel/LockedPanel/UnlockButton");
+            Click("UI/ConfirmDialog/ConfirmButton");
+            Assert.True(Progress.IsTankUnlocked(1));
+            Assert.Equal(1, Progress.SelectedTank);
+            Assert.Equal(100, Progress.GoldAmount);
+        }
+
+        [Fact]
+        public void TimedTankUpgradeRaisesTheLevelWhenItEnds()
+        {
+            Click("UI/UpgradeButton");
+            Click("UI/UpgradeDialog/UpgradeButton");
+            Assert.Equal(1, Progress.GetTankLevel(0));
+            Assert.Equal(800, Progress.GoldAmount);
+
+            // Level 2 takes 60 s.
+            Click("UI/UpgradeDialog/UpgradeButton");
+            Assert.True(Progress.IsTankGrading());
+            Assert.Equal(300, Progress.GoldAmount);
+            Engine.Run(30f);
+            Assert.Equal(1, Progress.GetTankLevel(0));
+            Engine.Run(31f);
+            Assert.False(Progress.IsTankGrading());
+            Assert.Equal(2, Progress.GetTankLevel(0));
+        }
+
+        [Fact]
+        public void SpeedingUpAnUpgradeCostsCrystalsByTheTimeLeft()
+        {
+            Progress.SetTankLevel(0, 1);
+            Click("UI/UpgradeButton");
+            Click("UI/UpgradeDialog/UpgradeButton");
+            Engine.Run(1f);
+            Assert.Equal(1, Progress.GetCostTankSpeedUp(0));
+
+            Click("UI/UpgradeDialog/SpeedUpButton");
+            Assert.Equal(2, Progress.GetTankLevel(0));
+            Assert.Equal(49, Progress.CrystalsAmount);
+        }
+
+        [Fact]
+        public void BoosterUpgradeTakesItsPrice()
+        {
+            var dialog = Find<BoosterUpgradeDialog>();
+            dialog.Show(BoostersLibrary.Instance.GetDefinitionByType(WeaponType.Rocket));
+            Click("UI/BoosterUpgradeDialog/UpgradeButton");
+
+            Assert.Equal(1, Progress.GetBoosterLevel(WeaponType.Rocket));
+            Assert.Equal(700, Progress.GoldAmount);
+            Assert.Equal(0, Progress.GetBoosterLevel(WeaponType.Mortar));
+        }
+
+        [Fact]
+        public void EnergyIsRefilledForCrystalsByWhatIsMissing()
+        {
+            Progress.RemoveEnergy(4);
+            Click("UI/TopPanel/AddEnergy");
+            Assert.Equal("8", Find<RefillEnergyDialog>().PriceText.text);
+
+            Click("UI/RefillEnergyDialog/RefillButton");
+            Assert.Equal(10, Progress.GetEnergy());
+            Assert.Equal(42, Progress.CrystalsAmount);
+        }
+
+        [Fact]
+        public void EnergyComesBackOverTimeAndWhileTheGameIsClosed()
+        {
+            Progress.RemoveEnergy(3);
+            Engine.Run(301f);
+            Assert.Equal(8, Progress.GetEnergy());
+
+            // A save written 650 s ago: two more units and the countdown carried on.
+            Engine.Broadcast("OnApplicationQuit");
+            var data = JsonUtility.FromJson<ProgressData>(PlayerPrefs.GetString("progress"));
+            data.LogOutTime = DateTime.Now.AddSeconds(-650).ToString();
+            PlayerPrefs.SetString("progress", JsonUtility.ToJson(data));
+            Restart(false);
+
+            Assert.Equal(10, Progress.GetEnergy());
+            Assert.True(Progress.EnergyIsMax());
+        }
+
+        [Fact]
+        public void ExperienceRaisesTheLevelWithItsRewardsAndTheDialogShowsIt()
+        {
+            Progress.RemoveEnergy(5);
+            Progress.AddExperience(350);
+            Assert.Equal(2, Progress.GetPlayerLevel());
+            Assert.Equal(1300, Progress.GoldAmount);
+            Assert.Equal(10, Progress.GetEnergy());
+
+            Restart();
+            var dialog = Find<PlayerLevelUpDialog>();
+            Assert.True(dialog.gameObject.activeSelf);
+            Assert.Equal("3", dialog.NewLevel.text);
+            Assert.Equal("350/600", Find<PlayerPanel>().Experience.text);
+
+            Restart();
+            Assert.False(Find<PlayerLevelUpDialog>().gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void CrystalPricesFollowTheCurrencyRate()
+        {
+            Assert.Equal(2, Progress.GetPriceInCrystals(PriceCurrency.Gold, 150));
+            Assert.Null(Progress.GetPriceInCrystals(PriceCurrency.Crystals, 10));
+
+            Progress.ConvertToCrystals(PriceCurrency.Gold, 150);
+            Assert.Equal(1150, Progress.GoldAmount);
+            Assert.Equal(48, Progress.CrystalsAmount);
+        }
+    }
+}
