@@ -78,9 +78,10 @@ namespace Host
 
                 var bullet = new GameObject("Bullet");
                 bullet.AddComponent<Rigidbody>();
-                var sphere = bullet.AddComponent<SphereCollider>();
-                sphere.isTrigger = true;
-                sphere.radius = 0.25f;
+                // The tanks and the prop are the triggers a bullet enters; bullets and power-ups
+                // are plain colliders, so they pass each other (Unity keeps them apart with the
+                // layer collision settings, which the stand-in does not model).
+                bullet.AddComponent<SphereCollider>().radius = 0.25f;
                 bullet.AddComponent<PhotonView>();
                 // Flies far enough to reach a tank at its shot distance.
                 bullet.AddComponent<Bullet>().despawnDelay = 2.5f;
@@ -115,6 +116,7 @@ namespace Host
             var box = tank.AddComponent<BoxCollider>();
             box.center = new Vector3(0f, 0.75f, 0f);
             box.size = new Vector3(2f, 1.5f, 3f);
+            box.isTrigger = true;
             tank.AddComponent<Rigidbody>();
             tank.AddComponent<PhotonView>();
 
@@ -140,9 +142,7 @@ namespace Host
         private static GameObject PowerupPrefab<T>(string name) where T : Powerup
         {
             var go = new GameObject(name);
-            var sphere = go.AddComponent<SphereCollider>();
-            sphere.isTrigger = true;
-            sphere.radius = 1f;
+            go.AddComponent<SphereCollider>().radius = 1f;
             Model(go.transform, "Mesh", Vector3.zero, Vector3.one);
             T powerup = go.AddComponent<T>();
             var shield = powerup as ShieldPowerup;
@@ -504,7 +504,9 @@ namespace Host
             var barrel = new GameObject("Barrel");
             barrel.transform.position = position;
             barrel.AddComponent<PhotonView>();
-            barrel.AddComponent<BoxCollider>().size = new Vector3(1.5f, 2f, 1.5f);
+            var box = barrel.AddComponent<BoxCollider>();
+            box.size = new Vector3(1.5f, 2f, 1.5f);
+            box.isTrigger = true;
             Model(barrel.transform, "Mesh", new Vector3(0f, 1f, 0f), new Vector3(1.5f, 2f, 1.5f));
             var explosive = barrel.AddComponent<ExplosionObjectBullet>();
             explosive.Health = 2;
