@@ -25,6 +25,7 @@ namespace Host
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 
+            // Engine.FrameTime keeps its default: 0.05 s of game time a frame.
             Scenes.RegisterPrefabs();
             Scenes.RegisterScenes();
             SceneManager.LoadScene(Scenes.Menu);
@@ -62,25 +63,25 @@ namespace Host
         private static bool Run(string line)
         {
             string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-            string rest = words.Length > 1 ? line.Substring(line.IndexOf(words[1], words[0].Length, StringComparison.Ordinal)) : "";
+            string command = words[0].ToLowerInvariant();
+            int needed = command == "input" ? 3 : command == "scene" || command == "click" ? 2 : 1;
+            if (words.Length < needed)
+            {
+                Console.WriteLine(Help);
+                return true;
+            }
 
             try
             {
-                switch (words[0].ToLowerInvariant())
+                switch (command)
                 {
                     case "quit":
-                    case "exit":
                         return false;
                     case "scene":
-                        SceneManager.LoadScene(rest);
+                        SceneManager.LoadScene(words[1]);
                         Engine.Step();
                         break;
                     case "click":
-                        if (words.Length < 2)
-                        {
-                            Console.WriteLine(Help);
-                            break;
-                        }
                         Click(words[1], words.Length > 2 ? words[2] : null, words.Length > 3 ? string.Join(" ", words.Skip(3)) : null);
                         Engine.Step();
                         break;
@@ -104,7 +105,10 @@ namespace Host
                 {
                     e = e.InnerException;
                 }
-                Console.WriteLine("error: " + e.GetType().Name + ": " + e.Message);
+                string where = e.TargetSite != null && e.TargetSite.DeclaringType != null
+                    ? " (in " + e.TargetSite.DeclaringType.Name + "." + e.TargetSite.Name + ")"
+                    : "";
+                Console.WriteLine("error: " + e.GetType().Name + ": " + e.Message + where);
             }
 
             return !Engine.QuitRequested;
@@ -145,7 +149,9 @@ namespace Host
             if (method == null)
             {
                 Button button = go.GetComponent<Button>();
-                if (button == null)
+                Toggle toggle = go.GetComponent<Toggle>();
+                Selectable control = button != null ? (Selectable)button : toggle;
+                if (control == null)
                 {
                     Console.WriteLine("no Button at " + path);
                 }
@@ -153,13 +159,17 @@ namespace Host
                 {
                     Console.WriteLine("not clickable: " + path + " is not active");
                 }
-                else if (!button.interactable || !GroupsAllowInteraction(go))
+                else if (!control.IsInteractable())
                 {
                     Console.WriteLine("not clickable: " + path + " is not interactable");
                 }
-                else
+                else if (button != null)
                 {
                     button.onClick.Invoke();
+                }
+                else
+                {
+                    toggle.isOn = !toggle.isOn;
                 }
                 return;
             }
@@ -247,22 +257,6 @@ namespace Host
             return args;
         }
 
-        /// <summary>
-        /// A CanvasGroup above the object with interactable off blocks its buttons, as in Unity.
-        /// </summary>
-        private static bool GroupsAllowInteraction(GameObject go)
-        {
-            for (Transform t = go.transform; t != null; t = t.parent)
-            {
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && !group.interactable)
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
-
         // ---------------------------------------------------------------- paths
 
         /// <summary>
@@ -310,10 +304,7 @@ namespace Host
         {
             if (path == null)
             {
-                foreach (GameObject root in Engine.Roots.ToList())
-                {
-                    ShowTree(root, 0, root.name);
-                }
+                ShowList(Engine.Roots.ToList(), 0);
                 return;
             }
 
@@ -332,26 +323,67 @@ namespace Host
             }
         }
 
-        private static void ShowTree(GameObject go, int depth, string label)
+        /// <summary>
+        /// Siblings of one name are told apart as Name[1], Name[2]... (as paths take them); a run
+        /// of plain ones (no UI state, no children shown) is one line "Name x N".
+        /// </summary>
+        private static void ShowList(List<GameObject> siblings, int depth)
         {
-            if (go == null || !go.activeSelf)
+            var seen = new Dictionary<string, int>();
+            var plain = new Dictionary<string, int>();
+            var lines = new List<object>();
+            foreach (GameObject go in siblings)
             {
-                return;
+                int n;
+                seen.TryGetValue(go.name, out n);
+                seen[go.name] = n + 1;
+                if (go == null || !go.activeSelf)
+                {
+                    continue;
+                }
+
+                var description = new StringBuilder();
+                Describe(go, description);
+                if (description.Length == 0 && !Children(go).Any(c => c.activeSelf))
+                {
+                    if (!plain.ContainsKey(go.name))
+                    {
+                        lines.Add(go.name);
+                    }
+                    plain.TryGetValue(go.name, out n);
+                    plain[go.name] = n + 1;
+                    continue;
+                }
+                lines.Add(new KeyValuePair<GameObject, string>(go, n == 0 ? go.name : go.name + "[" + n + "]"));
             }
 
+            foreach (object entry in lines)
+            {
+                var name = entry as string;
+                if (name != null)
+                {
+                    Console.WriteLine(new string(' ', depth * 2) + name + (plain[name] > 1 ? " x " + plain[name] : ""));
+                }
+                else
+                {
+                    var item = (KeyValuePair<GameObject, string>)entry;
+                    ShowTree(item.Key, depth, item.Value);
+                }
+            }
+        }
+
+        private static void ShowTree(GameObject go, int depth, string label)
+        {
             var line = new StringBuilder();
             line.Append(' ', depth * 2).Append(label);
             Describe(go, line);
             Console.WriteLine(line.ToString());
+            ShowList(Children(go).ToList(), depth + 1);
+        }
 
-            var seen = new Dictionary<string, int>();
-            foreach (GameObject child in Children(go))
-            {
-                int n;
-                seen.TryGetValue(child.name, out n);
-                seen[child.name] = n + 1;
-                ShowTree(child, depth + 1, n == 0 ? child.name : child.name + "[" + n + "]");
-            }
+        private static string Hex(float channel)
+        {
+            return ((int)Math.Round(Mathf.Clamp01(channel) * 255f)).ToString("X2");
         }
 
         private static void Describe(GameObject go, StringBuilder line)
@@ -370,6 +402,8 @@ namespace Host
                 line.Append(" <image");
                 if (image.sprite != null)
                     line.Append(' ').Append(image.sprite.name);
+                if (image.color != Color.white)
+                    line.Append(" #").Append(Hex(image.color.r)).Append(Hex(image.color.g)).Append(Hex(image.color.b));
                 if (image.fillAmount < 1f)
                     line.Append(" fill=").Append(image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
                 if (!image.enabled)
@@ -395,12 +429,20 @@ namespace Host
                 line.Append(toggle.isOn ? " [x]" : " [ ]");
             }
 
-            // A tank in the match: who drives it, its team, where it is and whether it is shown.
+            Animation animation = go.GetComponent<Animation>();
+            if (animation != null && animation.isPlaying)
+            {
+                line.Append(" (playing)");
+            }
+
+            // A tank in the match (while in the room): who drives it, its team, heading and place,
+            // and whether it is destroyed.
             Player player = go.GetComponent<Player>();
-            if (player != null && player.enabled && player.GetView().viewID != 0)
+            if (player != null && player.GetView().viewID != 0 && PhotonNetwork.inRoom)
             {
                 Vector3 p = go.transform.position;
                 line.Append(" {").Append(player.GetView().GetName()).Append(", team ").Append(player.GetView().GetTeamNew())
+                    .Append(", heading ").Append(go.transform.rotation.eulerAngles.y.ToString("0", CultureInfo.InvariantCulture))
                     .Append(", at ").Append(p.x.ToString("0.0", CultureInfo.InvariantCulture)).Append(' ')
                     .Append(p.z.ToString("0.0", CultureInfo.InvariantCulture));
                 Renderer body = go.GetComponentInChildren<Renderer>();

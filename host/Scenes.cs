@@ -235,7 +235,7 @@ namespace Host
             refill.RefillButtonText = refill.RefillButton.GetComponent<Text>();
             MakeButton("FreeButton", refill.transform, refill.RefillFree, "WATCH AD");
 
-            Dialog<PlayerLevelUpDialog>("PlayerLevelUpDialog", ui);
+            var levelUp = Dialog<PlayerLevelUpDialog>("PlayerLevelUpDialog", ui);
             ExitDialog(ui);
             var cheat = Dialog<DetectedCheatDialog>("DetectedCheatDialog", ui, false);
             MakeButton("CloseGameButton", cheat.transform, cheat.CloseGame, "CLOSE GAME");
@@ -258,6 +258,12 @@ namespace Host
             Products(ui);
 
             WireAll();
+            // What the item prefabs hold besides their references.
+            boosters.ItemPrefab.DamageName.text = "Damage";
+            levelUp.ItemPrefab.MainColor = Color.white;
+            levelUp.ItemPrefab.EnergyColor = Color.yellow;
+            boosterUpgrade.RefillTimeItem.NameText.text = "Refill time";
+            boosterUpgrade.ExplosionRadiusItem.NameText.text = "Explosion radius";
 
             // A second message dialog for converting crystals into a missing currency; the
             // first wiring gave every MessageDialog field the plain one.
@@ -424,6 +430,7 @@ namespace Host
             Barrel(new Vector3(0f, 0f, 6f));
 
             var cameraObject = new GameObject("MainCamera");
+            cameraObject.tag = "MainCamera";
             cameraObject.transform.position = new Vector3(0f, 20f, -10f);
             var follow = cameraObject.AddComponent<FollowTarget>();
             follow.Camera = cameraObject.AddComponent<Camera>();
