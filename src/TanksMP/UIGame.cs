@@ -82,6 +82,11 @@ namespace TanksMP
 
         public void SetSpawnDelay(float secondsLeft)
         {
+            // the countdown of a death just before the end goes on under the game over text
+            if (GameManager.GetInstance().GameOver)
+            {
+                return;
+            }
             DeathScreen.SetActive(true);
             SpawnDelayText.text = ((int)Math.Ceiling(secondsLeft)).ToString();
         }
@@ -137,6 +142,11 @@ namespace TanksMP
         void BuyBooster(WeaponType type)
         {
             BoosterDefinition definition = Singleton<BoostersLibrary>.Instance.GetDefinitionByType(type);
+            // the main gun is not sold
+            if (definition == null)
+            {
+                return;
+            }
             ProgressManager progressManager = Singleton<ProgressManager>.Instance;
             PriceCurrency currency = definition.Reward.Price.Currency;
             int cost = definition.Reward.Price.Cost;

@@ -35,7 +35,7 @@ namespace Assets.Scripts.Data
         /// </summary>
         private const float SpeedUpSecondsPerCrystal = 60f;
 
-        private const float StarterPackDuration = 48 * 60 * 60;
+        private const float StarterPackDuration = 12 * 60 * 60;
 
         /// <summary>
         /// Argument: the new total.
