@@ -4,70 +4,25 @@ using UnityEngine;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
-    /// <summary>
-    /// Encoded int. The two serialized fields alone decode it, so a JsonUtility round trip keeps the value.
-    /// </summary>
+    // The two serialized fields alone decode it, so a JsonUtility round trip keeps the value.
     [Serializable]
-    public struct ObscuredInt : IEquatable<ObscuredInt>
+    public struct ObscuredInt
     {
         [SerializeField] private int currentCryptoKey;
         [SerializeField] private int hiddenValue;
 
-        private ObscuredInt(int value)
-        {
-            currentCryptoKey = ObscuredKeys.NewIntKey();
-            hiddenValue = value ^ currentCryptoKey;
-        }
-
-        private int Plain
-        {
-            get { return hiddenValue ^ currentCryptoKey; }
-        }
-
         public static implicit operator ObscuredInt(int value)
         {
-            return new ObscuredInt(value);
+            int key = ObscuredKeys.NewIntKey();
+            return new ObscuredInt { currentCryptoKey = key, hiddenValue = value ^ key };
         }
 
         public static implicit operator int(ObscuredInt value)
         {
-            return value.Plain;
-        }
-
-        public static ObscuredInt operator ++(ObscuredInt value)
-        {
-            return new ObscuredInt(value.Plain + 1);
-        }
-
-        public static ObscuredInt operator --(ObscuredInt value)
-        {
-            return new ObscuredInt(value.Plain - 1);
-        }
-
-        public bool Equals(ObscuredInt other)
-        {
-            return Plain == other.Plain;
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is ObscuredInt && Equals((ObscuredInt)obj);
-        }
-
-        public override int GetHashCode()
-        {
-            return Plain.GetHashCode();
-        }
-
-        public override string ToString()
-        {
-            return Plain.ToString();
+            return value.hiddenValue ^ value.currentCryptoKey;
         }
     }
 
-    /// <summary>
-    /// Random keys for the obscured types.
-    /// </summary>
     internal static class ObscuredKeys
     {
         private const string KeyChars = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
@@ -79,13 +34,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static string NewStringKey()
         {
-            char[] key = new char[8];
-            for (int i = 0; i < key.Length; i++)
-            {
-                key[i] = KeyChars[System.Random.Shared.Next(KeyChars.Length)];
-            }
-
-            return new string(key);
+            return new string(System.Random.Shared.GetItems(KeyChars.ToCharArray(), 8));
         }
     }
 }

@@ -4,11 +4,9 @@ using UnityEngine;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
-    /// <summary>
-    /// Encoded string. The serialized key and char codes alone decode it, so a JsonUtility round trip keeps it.
-    /// </summary>
+    // The serialized key and char codes alone decode it, so a JsonUtility round trip keeps it.
     [Serializable]
-    public class ObscuredString : IEquatable<ObscuredString>
+    public class ObscuredString
     {
         [SerializeField] private string currentCryptoKey;
         [SerializeField] private int[] hiddenValue;
@@ -17,71 +15,38 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         {
         }
 
-        private ObscuredString(string value)
-        {
-            currentCryptoKey = ObscuredKeys.NewStringKey();
-            hiddenValue = new int[value.Length];
-            for (int i = 0; i < value.Length; i++)
-            {
-                hiddenValue[i] = value[i] ^ currentCryptoKey[i % currentCryptoKey.Length];
-            }
-        }
-
-        private string Plain
-        {
-            get
-            {
-                if (hiddenValue == null)
-                {
-                    return string.Empty;
-                }
-
-                if (string.IsNullOrEmpty(currentCryptoKey))
-                {
-                    return new string(Array.ConvertAll(hiddenValue, c => (char)c));
-                }
-
-                char[] chars = new char[hiddenValue.Length];
-                for (int i = 0; i < chars.Length; i++)
-                {
-                    chars[i] = (char)(hiddenValue[i] ^ currentCryptoKey[i % currentCryptoKey.Length]);
-                }
-
-                return new string(chars);
-            }
-        }
-
-        /// <summary>
-        /// Null stays null.
-        /// </summary>
+        // Null stays null.
         public static implicit operator ObscuredString(string value)
         {
-            return value == null ? null : new ObscuredString(value);
+            if (value == null)
+            {
+                return null;
+            }
+
+            string key = ObscuredKeys.NewStringKey();
+            return new ObscuredString { currentCryptoKey = key, hiddenValue = Xor(Array.ConvertAll(value.ToCharArray(), c => (int)c), key) };
         }
 
         public static implicit operator string(ObscuredString value)
         {
-            return value == null ? null : value.Plain;
+            if (value == null)
+            {
+                return null;
+            }
+
+            return value.hiddenValue == null ? string.Empty : new string(Array.ConvertAll(Xor(value.hiddenValue, value.currentCryptoKey), c => (char)c));
         }
 
-        public bool Equals(ObscuredString other)
+        // A missing key leaves the codes plain.
+        private static int[] Xor(int[] codes, string key)
         {
-            return other != null && Plain == other.Plain;
-        }
+            int[] result = (int[])codes.Clone();
+            for (int i = 0; i < result.Length && !string.IsNullOrEmpty(key); i++)
+            {
+                result[i] ^= key[i % key.Length];
+            }
 
-        public override bool Equals(object obj)
-        {
-            return Equals(obj as ObscuredString);
-        }
-
-        public override int GetHashCode()
-        {
-            return Plain.GetHashCode();
-        }
-
-        public override string ToString()
-        {
-            return Plain;
+            return result;
         }
     }
 }

@@ -1,17 +1,13 @@
 // Replacement for Tanks.Effects.DamageOutlineFlash (an outside effects package): flashes the renderers' colour on damage.
+using System;
 using System.Collections;
 using UnityEngine;
 
 namespace Tanks.Effects
 {
-    /// <summary>
-    /// Sets the material colour of every Renderer below it to FlashColor for FlashTime seconds.
-    /// </summary>
+    // Turns the material colour of every Renderer below it red for 0.2 s.
     public class DamageOutlineFlash : MonoBehaviour
     {
-        public Color FlashColor = Color.red;
-        public float FlashTime = 0.2f;
-
         private Renderer[] flashedRenderers;
         private Color[] savedColors;
         private int flashCount;
@@ -22,44 +18,32 @@ namespace Tanks.Effects
             if (flashedRenderers == null)
             {
                 flashedRenderers = GetComponentsInChildren<Renderer>();
-                savedColors = new Color[flashedRenderers.Length];
-                for (int i = 0; i < flashedRenderers.Length; i++)
-                {
-                    savedColors[i] = flashedRenderers[i].material.color;
-                }
+                savedColors = Array.ConvertAll(flashedRenderers, r => r.material.color);
             }
 
-            foreach (Renderer flashed in flashedRenderers)
-            {
-                if (flashed != null)
-                {
-                    flashed.material.color = FlashColor;
-                }
-            }
-
-            flashCount++;
-            StartCoroutine(RestoreAfterFlash(flashCount));
+            SetColors(i => Color.red);
+            StartCoroutine(RestoreAfterFlash(++flashCount));
         }
 
         private IEnumerator RestoreAfterFlash(int flash)
         {
-            yield return new WaitForSeconds(FlashTime);
-
-            if (flash != flashCount || flashedRenderers == null)
+            yield return new WaitForSeconds(0.2f);
+            if (flash == flashCount)
             {
-                yield break;
+                SetColors(i => savedColors[i]);
+                flashedRenderers = null;
             }
+        }
 
+        private void SetColors(Func<int, Color> color)
+        {
             for (int i = 0; i < flashedRenderers.Length; i++)
             {
                 if (flashedRenderers[i] != null)
                 {
-                    flashedRenderers[i].material.color = savedColors[i];
+                    flashedRenderers[i].material.color = color(i);
                 }
             }
-
-            flashedRenderers = null;
-            savedColors = null;
         }
     }
 }

@@ -1,34 +1,14 @@
-// Stand-in for Photon PUN: ExitGames.Client.Photon.Hashtable, the property table of rooms and players.
+// Stand-in for Photon PUN: ExitGames.Client.Photon.Hashtable, the property table of rooms.
 using System.Collections.Generic;
 
 namespace ExitGames.Client.Photon
 {
-    /// <summary>
-    /// Property table; reading a missing key gives null (as Photon's Hashtable does).
-    /// </summary>
+    // Reading a missing key gives null, as in Photon.
     public class Hashtable : Dictionary<object, object>
     {
-        public Hashtable()
-        {
-        }
+        public new object this[object key] => TryGetValue(key, out object value) ? value : null;
 
-        public Hashtable(IDictionary<object, object> source) : base(source)
-        {
-        }
-
-        public new object this[object key]
-        {
-            get
-            {
-                object value;
-                return TryGetValue(key, out value) ? value : null;
-            }
-            set { base[key] = value; }
-        }
-
-        /// <summary>
-        /// Writes every entry of `changes` into this table; a null value removes its key.
-        /// </summary>
+        // A null value removes its key.
         internal void MergeFrom(Hashtable changes)
         {
             foreach (KeyValuePair<object, object> entry in changes)
@@ -42,27 +22,6 @@ namespace ExitGames.Client.Photon
                     base[entry.Key] = entry.Value;
                 }
             }
-        }
-
-        /// <summary>
-        /// True when every key of `expected` holds an equal value here (Photon's check-and-swap).
-        /// </summary>
-        internal bool Matches(Hashtable expected)
-        {
-            if (expected == null)
-            {
-                return true;
-            }
-
-            foreach (KeyValuePair<object, object> entry in expected)
-            {
-                if (!Equals(this[entry.Key], entry.Value))
-                {
-                    return false;
-                }
-            }
-
-            return true;
         }
     }
 }

@@ -2,100 +2,58 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The network: one local player, who is the master while in the room.
-/// </summary>
+// One local player, the master while in the room.
 public static class PhotonNetwork
 {
-    private const int FirstViewId = 1001;
-
-    private static readonly PhotonPlayer localPlayer = new PhotonPlayer(1, true, string.Empty);
     private static readonly Dictionary<int, object[]> instantiationData = new Dictionary<int, object[]>();
-    private static int nextViewId = FirstViewId;
+    private static int nextViewId = 1001;
     private static int nextInstantiationId = 1;
 
-    /// <summary>
-    /// Offline mode counts as connected; Disconnect turns it off.
-    /// </summary>
+    // Counts as connected; Disconnect turns it off.
     public static bool offlineMode { get; set; }
 
-    public static bool connected
-    {
-        get { return offlineMode || room != null; }
-    }
+    public static bool connected => offlineMode || room != null;
 
-    public static bool inRoom
-    {
-        get { return room != null; }
-    }
+    public static bool inRoom => room != null;
 
-    public static bool isMasterClient
-    {
-        get { return room != null; }
-    }
+    public static bool isMasterClient => room != null;
 
     public static Room room { get; private set; }
 
-    public static PhotonPlayer player
-    {
-        get { return localPlayer; }
-    }
+    public static PhotonPlayer player { get; } = new PhotonPlayer();
 
-    /// <summary>
-    /// The players of the room: the local player while in it, else none.
-    /// </summary>
-    public static PhotonPlayer[] playerList
-    {
-        get { return room != null ? new[] { localPlayer } : new PhotonPlayer[0]; }
-    }
+    public static PhotonPlayer[] playerList => room != null ? new[] { player } : new PhotonPlayer[0];
 
     public static string playerName
     {
-        get { return localPlayer.NickName; }
-        set { localPlayer.NickName = value; }
+        get => player.NickName;
+        set => player.NickName = value;
     }
 
-    /// <summary>
-    /// Opens the room and joins it at once, then sends OnCreatedRoom and OnJoinedRoom to every script.
-    /// </summary>
-    public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
+    // Opens the room and joins it at once.
+    public static void CreateRoom(string roomName, RoomOptions roomOptions, object typedLobby)
     {
         if (room != null)
         {
-            Debug.LogError("CreateRoom failed: already in room " + room.Name);
-            return false;
+            Debug.LogError("CreateRoom failed: already in a room");
+            return;
         }
 
-        room = new Room(roomName, roomOptions);
-        Engine.Broadcast("OnCreatedRoom");
-        Engine.Broadcast("OnJoinedRoom");
-        return true;
+        room = new Room(roomOptions);
     }
 
-    /// <summary>
-    /// Leaves the room and the server: room, players' properties, view ids and offline mode start afresh.
-    /// Sends OnLeftRoom when a room was left.
-    /// </summary>
+    // Leaves the room and the server: room, view ids and offline mode start afresh.
     public static void Disconnect()
     {
-        bool wasInRoom = room != null;
         room = null;
         offlineMode = false;
-        localPlayer.ClearProperties();
         instantiationData.Clear();
-        nextViewId = FirstViewId;
+        nextViewId = 1001;
         nextInstantiationId = 1;
-
-        if (wasInRoom)
-        {
-            Engine.Broadcast("OnLeftRoom");
-        }
     }
 
-    /// <summary>
-    /// Makes the registered prefab of that name, owned by the local player; each PhotonView in it gets a new
-    /// view id. As in PUN, the ids, the owner and the data are already there when the clone's Awake runs.
-    /// </summary>
+    // Makes the registered prefab of that name, owned by the local player, each PhotonView with a new view id.
+    // As in PUN, the ids, the owner and the data are there when the clone's Awake runs.
     public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group, object[] data = null)
     {
         GameObject prefab = Resources.Load<GameObject>(prefabName);
@@ -106,20 +64,17 @@ public static class PhotonNetwork
         }
 
         PhotonView[] prefabViews = prefab.GetComponentsInChildren<PhotonView>(true);
-        int[] viewIds = new int[prefabViews.Length];
         int instantiationId = nextInstantiationId++;
         instantiationData[instantiationId] = data;
-
-        for (int i = 0; i < prefabViews.Length; i++)
+        foreach (PhotonView view in prefabViews)
         {
-            viewIds[i] = nextViewId++;
-            prefabViews[i].Assign(viewIds[i], localPlayer.ID, instantiationId);
+            view.Assign(nextViewId++, player.ID, instantiationId);
         }
 
-        GameObject clone;
+        // The clone copies the views' serialized ids; the prefab's are cleared again.
         try
         {
-            clone = Object.Instantiate(prefab, position, rotation);
+            return Object.Instantiate(prefab, position, rotation);
         }
         finally
         {
@@ -128,19 +83,10 @@ public static class PhotonNetwork
                 view.Assign(0, 0, 0);
             }
         }
-
-        PhotonView[] views = clone.GetComponentsInChildren<PhotonView>(true);
-        for (int i = 0; i < views.Length && i < viewIds.Length; i++)
-        {
-            views[i].Assign(viewIds[i], localPlayer.ID, instantiationId);
-        }
-
-        return clone;
     }
 
     internal static object[] GetInstantiationData(int instantiationId)
     {
-        object[] data;
-        return instantiationData.TryGetValue(instantiationId, out data) ? data : null;
+        return instantiationData.TryGetValue(instantiationId, out object[] data) ? data : null;
     }
 }

@@ -17,18 +17,12 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        /// <summary>
-        /// An ad is always at hand.
-        /// </summary>
         public static bool IsReady()
         {
             return true;
         }
 
-        /// <summary>
-        /// Shows the ad at once: the result is TANKS_AD_RESULT (Finished, Skipped or Failed; Finished when unset),
-        /// read at each call, logged, then given to the callback.
-        /// </summary>
+        // TANKS_AD_RESULT is read at each call; Finished when unset.
         public static void Show(ShowOptions options)
         {
             ShowResult result = ShowResult.Finished;
@@ -40,10 +34,7 @@ namespace UnityEngine.Advertisements
             }
 
             Debug.Log("Ad shown: " + result);
-            if (options != null && options.resultCallback != null)
-            {
-                options.resultCallback(result);
-            }
+            options.resultCallback?.Invoke(result);
         }
     }
 }

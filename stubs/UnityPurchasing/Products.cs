@@ -4,117 +4,79 @@ namespace UnityEngine.Purchasing
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription
+        NonConsumable
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
         ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        PaymentDeclined
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
+        NoProductsAvailable
     }
 
-    /// <summary>
-    /// What the game declared: the product id and type.
-    /// </summary>
     public class ProductDefinition
     {
-        public ProductDefinition(string id, ProductType type)
+        internal ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
 
-        public string id { get; private set; }
-
-        public ProductType type { get; private set; }
+        public string id { get; }
     }
 
-    /// <summary>
-    /// What the store tells about a product (from the store catalogue).
-    /// </summary>
+    // What the store catalogue tells about a product.
     public class ProductMetadata
     {
-        public ProductMetadata(string priceString, string title, string description)
+        internal ProductMetadata(string priceString, string description)
         {
             localizedPriceString = priceString;
-            localizedTitle = title;
             localizedDescription = description;
         }
 
-        public string localizedPriceString { get; private set; }
+        public string localizedPriceString { get; }
 
-        public string localizedTitle { get; private set; }
-
-        public string localizedDescription { get; private set; }
+        public string localizedDescription { get; }
     }
 
     public class Product
     {
-        internal Product(ProductDefinition definition, ProductMetadata metadata, bool availableToPurchase)
+        internal Product(string id, ProductMetadata metadata)
         {
-            this.definition = definition;
-            this.metadata = metadata;
-            this.availableToPurchase = availableToPurchase;
+            definition = new ProductDefinition(id);
+            this.metadata = metadata ?? new ProductMetadata(string.Empty, string.Empty);
+            availableToPurchase = metadata != null;
         }
 
-        public ProductDefinition definition { get; private set; }
+        public ProductDefinition definition { get; }
 
-        public ProductMetadata metadata { get; private set; }
+        public ProductMetadata metadata { get; }
 
-        /// <summary>
-        /// False when the store catalogue does not list the product.
-        /// </summary>
-        public bool availableToPurchase { get; private set; }
-
-        /// <summary>
-        /// True once bought in this session (only ever through the test hook).
-        /// </summary>
-        public bool hasReceipt { get; internal set; }
+        // False when the store catalogue does not list the product.
+        public bool availableToPurchase { get; }
     }
 
     public class ProductCollection
     {
+        private readonly Product[] all;
+
         internal ProductCollection(Product[] products)
         {
             all = products;
         }
 
-        public Product[] all { get; private set; }
-
-        /// <summary>
-        /// The product with that id, or null.
-        /// </summary>
+        // The product with that id, or null.
         public Product WithID(string id)
         {
-            foreach (Product product in all)
-            {
-                if (product.definition.id == id)
-                {
-                    return product;
-                }
-            }
-
-            return null;
+            return System.Array.Find(all, product => product.definition.id == id);
         }
     }
 
@@ -125,6 +87,6 @@ namespace UnityEngine.Purchasing
             this.purchasedProduct = purchasedProduct;
         }
 
-        public Product purchasedProduct { get; private set; }
+        public Product purchasedProduct { get; }
     }
 }

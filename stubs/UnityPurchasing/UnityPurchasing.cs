@@ -6,37 +6,28 @@ using System.Text.Json;
 
 namespace UnityEngine.Purchasing
 {
-    public interface IPurchasingModule
+    public class StandardPurchasingModule
     {
-    }
-
-    public class StandardPurchasingModule : IPurchasingModule
-    {
-        private static readonly StandardPurchasingModule instance = new StandardPurchasingModule();
-
         public static StandardPurchasingModule Instance()
         {
-            return instance;
+            return new StandardPurchasingModule();
         }
     }
 
-    /// <summary>
-    /// The products the game declares before initialising.
-    /// </summary>
+    // The product ids the game declares before initialising.
     public class ConfigurationBuilder
     {
-        internal readonly List<ProductDefinition> Products = new List<ProductDefinition>();
+        internal readonly List<string> Products = new List<string>();
 
-        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
+        public static ConfigurationBuilder Instance(StandardPurchasingModule module)
         {
             return new ConfigurationBuilder();
         }
 
-        public ConfigurationBuilder AddProduct(string id, ProductType type)
+        public void AddProduct(string id, ProductType type)
         {
-            Products.RemoveAll(p => p.id == id);
-            Products.Add(new ProductDefinition(id, type));
-            return this;
+            Products.Remove(id);
+            Products.Add(id);
         }
     }
 
@@ -52,68 +43,41 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
     }
 
-    public interface IStoreExtension
-    {
-    }
-
-    public interface IAppleExtensions : IStoreExtension
+    public interface IAppleExtensions
     {
         void RestoreTransactions(Action<bool> callback);
     }
 
     public interface IExtensionProvider
     {
-        T GetExtension<T>() where T : IStoreExtension;
+        T GetExtension<T>();
     }
 
     public static class UnityPurchasing
     {
-        private static bool approveNextPurchase;
+        internal static bool approveNextPurchase;
 
-        /// <summary>
-        /// Reads the store catalogue and calls listener.OnInitialized at once (OnInitializeFailed when the
-        /// catalogue lists none of the declared products).
-        /// </summary>
+        // Calls listener.OnInitialized at once; OnInitializeFailed when the catalogue lists none of the products.
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             Dictionary<string, ProductMetadata> catalogue = ReadCatalogue();
-            List<Product> products = new List<Product>();
-            bool anyAvailable = false;
-            foreach (ProductDefinition definition in builder.Products)
-            {
-                ProductMetadata metadata;
-                bool listed = catalogue.TryGetValue(definition.id, out metadata);
-                products.Add(new Product(definition, listed ? metadata : new ProductMetadata(string.Empty, string.Empty, string.Empty), listed));
-                anyAvailable |= listed;
-            }
-
-            if (!anyAvailable)
+            Product[] products = builder.Products.ConvertAll(id => new Product(id, catalogue.GetValueOrDefault(id))).ToArray();
+            if (!Array.Exists(products, product => product.availableToPurchase))
             {
                 listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
                 return;
             }
 
-            Store store = new Store(listener, new ProductCollection(products.ToArray()));
+            Store store = new Store(listener, new ProductCollection(products));
             listener.OnInitialized(store, store);
         }
 
-        /// <summary>
-        /// Test hook, for tests only (the game never calls it): the next purchase is paid and goes to
-        /// ProcessPurchase instead of failing. This is the only way a purchase can succeed.
-        /// </summary>
+        // Test hook (the game never calls it): the next purchase is paid, the only way a purchase succeeds.
         public static void ApproveNextPurchaseForTests()
         {
             approveNextPurchase = true;
-        }
-
-        internal static bool TakeApproval()
-        {
-            bool approved = approveNextPurchase;
-            approveNextPurchase = false;
-            return approved;
         }
 
         private static Dictionary<string, ProductMetadata> ReadCatalogue()
@@ -126,28 +90,17 @@ namespace UnityEngine.Purchasing
                 return catalogue;
             }
 
-            using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(path)))
+            var entries = JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(File.ReadAllText(path));
+            foreach (KeyValuePair<string, Dictionary<string, string>> entry in entries)
             {
-                foreach (JsonProperty entry in document.RootElement.EnumerateObject())
-                {
-                    catalogue[entry.Name] = new ProductMetadata(Read(entry.Value, "price"), Read(entry.Value, "title"),
-                        Read(entry.Value, "description"));
-                }
+                catalogue[entry.Key] = new ProductMetadata(entry.Value.GetValueOrDefault("price", string.Empty),
+                    entry.Value.GetValueOrDefault("description", string.Empty));
             }
 
             return catalogue;
         }
-
-        private static string Read(JsonElement entry, string name)
-        {
-            JsonElement value;
-            return entry.TryGetProperty(name, out value) ? value.GetString() : string.Empty;
-        }
     }
 
-    /// <summary>
-    /// The store behind the controller and its extensions.
-    /// </summary>
     internal class Store : IStoreController, IExtensionProvider, IAppleExtensions
     {
         private readonly IStoreListener listener;
@@ -158,61 +111,35 @@ namespace UnityEngine.Purchasing
             this.products = products;
         }
 
-        public ProductCollection products { get; private set; }
+        public ProductCollection products { get; }
 
-        /// <summary>
-        /// Unpaid: OnPurchaseFailed(PaymentDeclined), unless a test approved this purchase.
-        /// </summary>
+        // Unpaid (PaymentDeclined) unless a test approved this purchase.
         public void InitiatePurchase(Product product)
         {
-            if (product == null)
-            {
-                Debug.LogWarning("Trying to purchase a null product");
-                return;
-            }
-
             if (!product.availableToPurchase)
             {
                 listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
-                return;
             }
-
-            if (!UnityPurchasing.TakeApproval())
+            else if (!UnityPurchasing.approveNextPurchase)
             {
                 listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-                return;
             }
-
-            product.hasReceipt = true;
-            listener.ProcessPurchase(new PurchaseEventArgs(product));
-        }
-
-        public void InitiatePurchase(string productId)
-        {
-            Product product = products.WithID(productId);
-            if (product == null)
+            else
             {
-                Debug.LogWarning("Unable to purchase unknown product with id: " + productId);
-                return;
+                UnityPurchasing.approveNextPurchase = false;
+                listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
-
-            InitiatePurchase(product);
         }
 
-        public T GetExtension<T>() where T : IStoreExtension
+        public T GetExtension<T>()
         {
-            return this is T ? (T)(object)this : default(T);
+            return this is T extension ? extension : default(T);
         }
 
-        /// <summary>
-        /// Nothing was ever bought with money: the restore succeeds and restores nothing.
-        /// </summary>
+        // Nothing was ever bought with money: the restore succeeds and restores nothing.
         public void RestoreTransactions(Action<bool> callback)
         {
-            if (callback != null)
-            {
-                callback(true);
-            }
+            callback(true);
         }
     }
 }
