@@ -3,455 +3,201 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using System.Text;
+using System.Text.RegularExpressions;
 using TanksMP;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-namespace Host
+namespace Host;
+
+/// <summary>Builds the menu, then runs the typed commands of standard input, one a line.</summary>
+public static class Program
 {
-    /// <summary>
-    /// The start: registers prefabs and scene builders, loads the menu and then runs the typed
-    /// commands of standard input, one a line, until quit or the end of input.
-    /// </summary>
-    public static class Program
+    public static void Main()
     {
-        private const string Help =
-            "commands: scene NAME | click PATH [METHOD [ARG]] | wait SECONDS | input NAME VALUE | show [PATH] | quit";
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Scenes.RegisterPrefabs();
+        Scenes.RegisterScenes();
+        SceneManager.LoadScene(Scenes.Menu);
+        Engine.Step();
 
-        public static void Main()
-        {
-            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-
-            // Engine.FrameTime keeps its default: 0.05 s of game time a frame.
-            Scenes.RegisterPrefabs();
-            Scenes.RegisterScenes();
-            SceneManager.LoadScene(Scenes.Menu);
-            Engine.Step();
-
-            string line;
-            while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
-            {
-                line = line.Trim();
-                if (line.Length == 0)
-                {
-                    continue;
-                }
-
-                if (line.StartsWith("#"))
-                {
-                    Console.WriteLine(line);
-                    continue;
-                }
-
-                Console.WriteLine("> " + line);
-                if (!Run(line))
-                {
-                    break;
-                }
-            }
-
-            // The app closes: the scripts save as they would when Unity quits.
-            Engine.Broadcast("OnApplicationQuit");
-        }
-
-        /// <summary>
-        /// Runs one command; false ends the session.
-        /// </summary>
-        private static bool Run(string line)
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
         {
             string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-            string command = words[0].ToLowerInvariant();
-            int needed = command == "input" ? 3 : command == "scene" || command == "click" ? 2 : 1;
-            if (words.Length < needed)
+            if (words.Length == 0 || words[0].StartsWith('#'))
             {
-                Console.WriteLine(Help);
-                return true;
+                continue;
             }
-
+            Console.WriteLine("> " + line.Trim());
+            if (words[0] == "quit")
+            {
+                break;
+            }
             try
             {
-                switch (command)
-                {
-                    case "quit":
-                        return false;
-                    case "scene":
-                        SceneManager.LoadScene(words[1]);
-                        Engine.Step();
-                        break;
-                    case "click":
-                        Click(words[1], words.Length > 2 ? words[2] : null, words.Length > 3 ? string.Join(" ", words.Skip(3)) : null);
-                        Engine.Step();
-                        break;
-                    case "wait":
-                        Engine.Run(ParseFloat(words.Length > 1 ? words[1] : "1"));
-                        break;
-                    case "input":
-                        SetInput(words[1], ParseFloat(words[2]));
-                        break;
-                    case "show":
-                        Show(words.Length > 1 ? words[1] : null);
-                        break;
-                    default:
-                        Console.WriteLine(Help);
-                        break;
-                }
+                Run(words);
             }
             catch (Exception e)
             {
-                if (e is TargetInvocationException && e.InnerException != null)
-                {
-                    e = e.InnerException;
-                }
-                string where = e.TargetSite != null && e.TargetSite.DeclaringType != null
-                    ? " (in " + e.TargetSite.DeclaringType.Name + "." + e.TargetSite.Name + ")"
-                    : "";
-                Console.WriteLine("error: " + e.GetType().Name + ": " + e.Message + where);
-            }
-
-            return !Engine.QuitRequested;
-        }
-
-        private static float ParseFloat(string text)
-        {
-            return float.Parse(text, CultureInfo.InvariantCulture);
-        }
-
-        private static void SetInput(string name, float value)
-        {
-            if (name == "Horizontal" || name == "Vertical")
-            {
-                Input.SetAxis(name, value);
-            }
-            else
-            {
-                Input.SetButton(name, value != 0f);
+                e = e.InnerException ?? e;
+                Console.WriteLine($"error: {e.GetType().Name}: {e.Message}");
             }
         }
+        Engine.Broadcast("OnApplicationQuit"); // the scripts save as when Unity quits
+    }
 
-        // ---------------------------------------------------------------- click
-
-        /// <summary>
-        /// Without a method: the Button at the path, as a tap would press it. With one: a public
-        /// method of the first component there that has it, as a persistent listener calls it.
-        /// </summary>
-        private static void Click(string path, string method, string arg)
+    private static void Run(string[] words)
+    {
+        string path = words.ElementAtOrDefault(1);
+        switch (words[0])
         {
-            GameObject go = Find(path);
-            if (go == null)
-            {
-                Console.WriteLine("not found: " + path);
-                return;
-            }
-
-            if (method == null)
-            {
-                Button button = go.GetComponent<Button>();
-                Toggle toggle = go.GetComponent<Toggle>();
-                Selectable control = button != null ? (Selectable)button : toggle;
-                if (control == null)
-                {
-                    Console.WriteLine("no Button at " + path);
-                }
-                else if (!go.activeInHierarchy)
-                {
-                    Console.WriteLine("not clickable: " + path + " is not active");
-                }
-                else if (!control.IsInteractable())
-                {
-                    Console.WriteLine("not clickable: " + path + " is not interactable");
-                }
-                else if (button != null)
-                {
-                    button.onClick.Invoke();
-                }
+            case "scene" when path != null:
+                SceneManager.LoadScene(path);
+                Engine.Step();
+                break;
+            case "click" when path != null:
+                Click(path, words.ElementAtOrDefault(2), words.Length > 3 ? string.Join(" ", words.Skip(3)) : null);
+                Engine.Step();
+                break;
+            case "wait":
+                Engine.Run(float.Parse(path ?? "1"));
+                break;
+            case "input" when words.Length > 2:
+                float value = float.Parse(words[2]);
+                if (path is "Horizontal" or "Vertical")
+                    Input.SetAxis(path, value);
                 else
-                {
-                    toggle.isOn = !toggle.isOn;
-                }
-                return;
-            }
+                    Input.SetButton(path, value != 0f);
+                break;
+            case "show" when path == null:
+                ShowAll(Engine.Roots, 0);
+                break;
+            case "show":
+                GameObject go = Find(path);
+                if (go == null || !go.activeInHierarchy)
+                    Console.WriteLine((go == null ? "not found: " : "not active: ") + path);
+                else
+                    Show(go, path.Trim('/'), 0);
+                break;
+            default:
+                Console.WriteLine("commands: scene NAME | click PATH [METHOD [ARG]] | wait SECONDS | input NAME VALUE | show [PATH] | quit");
+                break;
+        }
+    }
 
+    /// <summary>Presses the Button (or flips the Toggle) at path, or calls a public method of a component there with at most one argument.</summary>
+    private static void Click(string path, string method, string arg)
+    {
+        GameObject go = Find(path);
+        if (go == null)
+        {
+            Console.WriteLine("not found: " + path);
+        }
+        else if (method == null)
+        {
+            var control = go.GetComponent<Selectable>();
+            if (control is not (Button or Toggle) || !go.activeInHierarchy || !control.IsInteractable())
+                Console.WriteLine("not clickable: " + path);
+            else if (control is Button button)
+                button.onClick.Invoke();
+            else
+                ((Toggle)control).isOn ^= true;
+        }
+        else
+        {
             foreach (Component component in go.GetComponents<Component>())
             {
-                if (component == null)
+                foreach (MethodInfo m in component.GetType().GetMethods().Where(m => m.Name == method).OrderBy(m => m.GetParameters().Length))
                 {
-                    continue;
-                }
-
-                MethodInfo target = null;
-                object[] args = null;
-                foreach (MethodInfo m in component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                             .Where(m => m.Name == method)
-                             .OrderBy(m => m.GetParameters().Length))
-                {
-                    args = BindArguments(m.GetParameters(), arg);
-                    if (args != null)
+                    if (Bind(m.GetParameters(), arg) is object[] args)
                     {
-                        target = m;
-                        break;
+                        m.Invoke(component, args);
+                        return;
                     }
-                }
-
-                if (target != null)
-                {
-                    object result = target.Invoke(component, args);
-                    if (target.ReturnType != typeof(void))
-                    {
-                        Console.WriteLine("= " + result);
-                    }
-                    return;
                 }
             }
-
-            Console.WriteLine("no public method " + method + (arg == null ? "()" : "(" + arg + ")") + " at " + path);
+            Console.WriteLine($"no method {method} at {path}");
         }
+    }
 
-        /// <summary>
-        /// Arguments for a call with no or one given value; the other parameters must be optional.
-        /// Null when the method does not fit.
-        /// </summary>
-        private static object[] BindArguments(ParameterInfo[] parameters, string arg)
+    /// <summary>Arguments for no or one given value, the rest optional; null when the method does not fit.</summary>
+    private static object[] Bind(ParameterInfo[] parameters, string arg)
+    {
+        int given = arg == null ? 0 : 1;
+        if (parameters.Length < given || parameters.Skip(given).Any(p => !p.IsOptional))
         {
-            int given = arg == null ? 0 : 1;
-            if (parameters.Length < given || parameters.Skip(given).Any(p => !p.IsOptional))
+            return null;
+        }
+        object[] args = parameters.Select(p => p.DefaultValue).ToArray();
+        if (given == 1)
+        {
+            Type type = Nullable.GetUnderlyingType(parameters[0].ParameterType) ?? parameters[0].ParameterType;
+            try
+            {
+                args[0] = type.IsEnum ? Enum.Parse(type, arg, true) : type == typeof(bool) ? arg == "1" || bool.Parse(arg) : Convert.ChangeType(arg, type);
+            }
+            catch (Exception e) when (e is FormatException or ArgumentException or InvalidCastException)
             {
                 return null;
             }
-
-            var args = new object[parameters.Length];
-            for (int i = given; i < parameters.Length; i++)
-            {
-                args[i] = parameters[i].DefaultValue;
-            }
-
-            if (given == 1)
-            {
-                Type type = parameters[0].ParameterType;
-                type = Nullable.GetUnderlyingType(type) ?? type;
-                try
-                {
-                    if (type == typeof(string))
-                        args[0] = arg;
-                    else if (type.IsEnum)
-                        args[0] = Enum.Parse(type, arg, true);
-                    else if (type == typeof(bool))
-                        args[0] = arg == "1" || bool.Parse(arg);
-                    else if (type == typeof(int) || type == typeof(float) || type == typeof(double) || type == typeof(byte))
-                        args[0] = Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
-                    else
-                        return null;
-                }
-                catch (FormatException)
-                {
-                    return null;
-                }
-                catch (ArgumentException)
-                {
-                    return null;
-                }
-            }
-
-            return args;
         }
+        return args;
+    }
 
-        // ---------------------------------------------------------------- paths
-
-        /// <summary>
-        /// Slash path from a root, inactive objects included; "Name[2]" picks the third child of
-        /// that name (clones of list items share one name).
-        /// </summary>
-        private static GameObject Find(string path)
+    /// <summary>Slash path from a root, inactive objects included; "Name[2]" is the third child of that name.</summary>
+    private static GameObject Find(string path)
+    {
+        IEnumerable<GameObject> candidates = Engine.Roots;
+        GameObject found = null;
+        foreach (string part in path.Trim('/').Split('/'))
         {
-            string[] parts = path.Trim('/').Split('/');
-            GameObject current = Pick(Engine.Roots, parts[0]);
-            for (int i = 1; i < parts.Length && current != null; i++)
+            Match m = Regex.Match(part, @"^(.+?)(?:\[(\d+)\])?$");
+            found = candidates.Where(g => g != null && g.name == m.Groups[1].Value).ElementAtOrDefault(m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 0);
+            if (found == null)
             {
-                current = Pick(Children(current), parts[i]);
+                return null;
             }
-            return current;
+            candidates = Children(found);
         }
+        return found;
+    }
 
-        private static GameObject Pick(IEnumerable<GameObject> candidates, string part)
+    private static IEnumerable<GameObject> Children(GameObject go) =>
+        Enumerable.Range(0, go.transform.childCount).Select(i => go.transform.GetChild(i).gameObject).ToList();
+
+    /// <summary>The active ones as an indented tree; siblings of one name are told apart as paths take them.</summary>
+    private static void ShowAll(IEnumerable<GameObject> siblings, int depth)
+    {
+        var seen = new Dictionary<string, int>();
+        foreach (GameObject go in siblings.Where(g => g != null))
         {
-            int index = 0;
-            int open = part.LastIndexOf('[');
-            if (open > 0 && part.EndsWith("]") && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out index))
+            int n = seen[go.name] = seen.GetValueOrDefault(go.name) + 1;
+            if (go.activeSelf)
             {
-                part = part.Substring(0, open);
-            }
-            return candidates.Where(g => g != null && g.name == part).Skip(index).FirstOrDefault();
-        }
-
-        private static IEnumerable<GameObject> Children(GameObject go)
-        {
-            var result = new List<GameObject>();
-            for (int i = 0; i < go.transform.childCount; i++)
-            {
-                result.Add(go.transform.GetChild(i).gameObject);
-            }
-            return result;
-        }
-
-        // ---------------------------------------------------------------- show
-
-        /// <summary>
-        /// The screen: active objects as an indented tree with their UI state.
-        /// </summary>
-        private static void Show(string path)
-        {
-            if (path == null)
-            {
-                ShowList(Engine.Roots.ToList(), 0);
-                return;
-            }
-
-            GameObject go = Find(path);
-            if (go == null)
-            {
-                Console.WriteLine("not found: " + path);
-            }
-            else if (!go.activeInHierarchy)
-            {
-                Console.WriteLine(path + " is not active");
-            }
-            else
-            {
-                ShowTree(go, 0, path.Trim('/'));
+                Show(go, n == 1 ? go.name : $"{go.name}[{n - 1}]", depth);
             }
         }
+    }
 
-        /// <summary>
-        /// Siblings of one name are told apart as Name[1], Name[2]... (as paths take them); a run
-        /// of plain ones (no UI state, no children shown) is one line "Name x N".
-        /// </summary>
-        private static void ShowList(List<GameObject> siblings, int depth)
-        {
-            var seen = new Dictionary<string, int>();
-            var plain = new Dictionary<string, int>();
-            var lines = new List<object>();
-            foreach (GameObject go in siblings)
-            {
-                int n;
-                seen.TryGetValue(go.name, out n);
-                seen[go.name] = n + 1;
-                if (go == null || !go.activeSelf)
-                {
-                    continue;
-                }
-
-                var description = new StringBuilder();
-                Describe(go, description);
-                if (description.Length == 0 && !Children(go).Any(c => c.activeSelf))
-                {
-                    if (!plain.ContainsKey(go.name))
-                    {
-                        lines.Add(go.name);
-                    }
-                    plain.TryGetValue(go.name, out n);
-                    plain[go.name] = n + 1;
-                    continue;
-                }
-                lines.Add(new KeyValuePair<GameObject, string>(go, n == 0 ? go.name : go.name + "[" + n + "]"));
-            }
-
-            foreach (object entry in lines)
-            {
-                var name = entry as string;
-                if (name != null)
-                {
-                    Console.WriteLine(new string(' ', depth * 2) + name + (plain[name] > 1 ? " x " + plain[name] : ""));
-                }
-                else
-                {
-                    var item = (KeyValuePair<GameObject, string>)entry;
-                    ShowTree(item.Key, depth, item.Value);
-                }
-            }
-        }
-
-        private static void ShowTree(GameObject go, int depth, string label)
-        {
-            var line = new StringBuilder();
-            line.Append(' ', depth * 2).Append(label);
-            Describe(go, line);
-            Console.WriteLine(line.ToString());
-            ShowList(Children(go).ToList(), depth + 1);
-        }
-
-        private static string Hex(float channel)
-        {
-            return ((int)Math.Round(Mathf.Clamp01(channel) * 255f)).ToString("X2");
-        }
-
-        private static void Describe(GameObject go, StringBuilder line)
-        {
-            Text text = go.GetComponent<Text>();
-            if (text != null)
-            {
-                line.Append(" \"").Append(text.text).Append('"');
-                if (!text.enabled)
-                    line.Append(" (hidden)");
-            }
-
-            Image image = go.GetComponent<Image>();
-            if (image != null)
-            {
-                line.Append(" <image");
-                if (image.sprite != null)
-                    line.Append(' ').Append(image.sprite.name);
-                if (image.color != Color.white)
-                    line.Append(" #").Append(Hex(image.color.r)).Append(Hex(image.color.g)).Append(Hex(image.color.b));
-                if (image.fillAmount < 1f)
-                    line.Append(" fill=").Append(image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
-                if (!image.enabled)
-                    line.Append(" off");
-                line.Append('>');
-            }
-
-            Button button = go.GetComponent<Button>();
-            if (button != null)
-            {
-                line.Append(button.interactable ? " [button]" : " [button, not interactable]");
-            }
-
-            Slider slider = go.GetComponent<Slider>();
-            if (slider != null)
-            {
-                line.Append(" slider=").Append(slider.value.ToString("0.00", CultureInfo.InvariantCulture));
-            }
-
-            Toggle toggle = go.GetComponent<Toggle>();
-            if (toggle != null)
-            {
-                line.Append(toggle.isOn ? " [x]" : " [ ]");
-            }
-
-            Animation animation = go.GetComponent<Animation>();
-            if (animation != null && animation.isPlaying)
-            {
-                line.Append(" (playing)");
-            }
-
-            // A tank in the match (while in the room): who drives it, its team, heading and place,
-            // and whether it is destroyed.
-            Player player = go.GetComponent<Player>();
-            if (player != null && player.GetView().viewID != 0 && PhotonNetwork.inRoom)
-            {
-                Vector3 p = go.transform.position;
-                line.Append(" {").Append(player.GetView().GetName()).Append(", team ").Append(player.GetView().GetTeamNew())
-                    .Append(", heading ").Append(go.transform.rotation.eulerAngles.y.ToString("0", CultureInfo.InvariantCulture))
-                    .Append(", at ").Append(p.x.ToString("0.0", CultureInfo.InvariantCulture)).Append(' ')
-                    .Append(p.z.ToString("0.0", CultureInfo.InvariantCulture));
-                Renderer body = go.GetComponentInChildren<Renderer>();
-                if (body != null && !body.enabled)
-                {
-                    line.Append(", destroyed");
-                }
-                line.Append('}');
-            }
-        }
+    private static void Show(GameObject go, string label, int depth)
+    {
+        string line = new string(' ', depth * 2) + label;
+        if (go.GetComponent<Text>() is Text text)
+            line += $" \"{text.text}\"" + (text.enabled ? "" : " (hidden)");
+        if (go.GetComponent<Image>() is Image image)
+            line += " <image" + (image.sprite != null ? " " + image.sprite.name : "") + (image.fillAmount < 1f ? $" fill={image.fillAmount:0.00}" : "") + (image.enabled ? ">" : " off>");
+        if (go.GetComponent<Button>() is Button button)
+            line += button.interactable ? " [button]" : " [button, not interactable]";
+        if (go.GetComponent<Slider>() is Slider slider)
+            line += $" slider={slider.value:0.00}";
+        if (go.GetComponent<Toggle>() is Toggle toggle)
+            line += toggle.isOn ? " [x]" : " [ ]";
+        if (go.GetComponent<Player>() is Player player && PhotonNetwork.inRoom && player.GetView().viewID != 0)
+            line += $" {{{player.GetView().GetName()}, team {player.GetView().GetTeamNew()}, at {go.transform.position.x:0.0} {go.transform.position.z:0.0}"
+                    + (go.GetComponentInChildren<Renderer>()?.enabled == false ? ", destroyed}" : "}");
+        Console.WriteLine(line);
+        ShowAll(Children(go), depth + 1);
     }
 }
