@@ -187,7 +187,8 @@ public static class Program
         if (go.GetComponent<Text>() is Text text)
             line += $" \"{text.text}\"" + (text.enabled ? "" : " (hidden)");
         if (go.GetComponent<Image>() is Image image)
-            line += " <image" + (image.sprite != null ? " " + image.sprite.name : "") + (image.fillAmount < 1f ? $" fill={image.fillAmount:0.00}" : "") + (image.enabled ? ">" : " off>");
+            line += " <image" + (image.sprite != null ? " " + image.sprite.name : "") + (image.fillAmount < 1f ? $" fill={image.fillAmount:0.00}" : "")
+                + (image.color.r + image.color.g + image.color.b < 3f ? $" color=({image.color.r:0.#},{image.color.g:0.#},{image.color.b:0.#})" : "") + (image.enabled ? ">" : " off>");
         if (go.GetComponent<Button>() is Button button)
             line += button.interactable ? " [button]" : " [button, not interactable]";
         if (go.GetComponent<Slider>() is Slider slider)
