@@ -1,223 +1,73 @@
 // Part of the headless Unity engine stand-in for this project: the non-UI components and art assets, kept as silent state.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>Groups UI below it: interactable, alpha, raycast blocking.</summary>
     public sealed class CanvasGroup : Behaviour
     {
-        [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private float m_Alpha = 1f;
-        [SerializeField] private bool m_BlocksRaycasts = true;
-
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
-
-        public float alpha
-        {
-            get { return m_Alpha; }
-            set { m_Alpha = Mathf.Clamp01(value); }
-        }
-
-        public bool blocksRaycasts
-        {
-            get { return m_BlocksRaycasts; }
-            set { m_BlocksRaycasts = value; }
-        }
+        [field: SerializeField] public bool interactable { get; set; } = true;
     }
 
-    /// <summary>A legacy animation player; a played clip lasts ClipLength seconds of game time.</summary>
+    // A legacy animation player; a played clip lasts half a second of game time.
     public sealed class Animation : Behaviour
     {
-        internal const float ClipLength = 0.5f;
-
         [SerializeField] private float m_PlayingUntil = -1f;
 
-        public bool isPlaying
-        {
-            get { return Time.time < m_PlayingUntil; }
-        }
+        public bool isPlaying => Time.time < m_PlayingUntil;
 
-        public bool Play()
+        public bool Play(string animation = null)
         {
-            m_PlayingUntil = Time.time + ClipLength;
+            m_PlayingUntil = Time.time + 0.5f;
             return true;
-        }
-
-        public bool Play(string animation)
-        {
-            return Play();
-        }
-
-        public void Stop()
-        {
-            m_PlayingUntil = -1f;
         }
     }
 
-    /// <summary>A blank sound clip (no audio here).</summary>
+    // A blank sound clip: it holds no samples.
     public sealed class AudioClip : Object
     {
         internal AudioClip()
         {
         }
-
-        /// <summary>Always 0: placeholders hold no samples.</summary>
-        public float length
-        {
-            get { return 0f; }
-        }
     }
 
-    /// <summary>A silent audio source: it only keeps its settings and whether it plays.</summary>
+    // A silent audio source: it only keeps its settings and whether it plays.
     public sealed class AudioSource : Behaviour
     {
-        [SerializeField] private AudioClip m_Clip;
         [SerializeField] private float m_Volume = 1f;
-        [SerializeField] private float m_Pitch = 1f;
-        [SerializeField] private bool m_Loop;
-        [SerializeField] private float m_SpatialBlend;
         [SerializeField] private bool m_Playing;
-        [SerializeField] private float m_StartTime;
 
-        public AudioClip clip
-        {
-            get { return m_Clip; }
-            set { m_Clip = value; }
-        }
+        [field: SerializeField] public AudioClip clip { get; set; }
 
-        public float volume
-        {
-            get { return m_Volume; }
-            set { m_Volume = Mathf.Clamp01(value); }
-        }
+        [field: SerializeField] public float pitch { get; set; } = 1f;
 
-        public float pitch
-        {
-            get { return m_Pitch; }
-            set { m_Pitch = value; }
-        }
+        [field: SerializeField] public bool loop { get; set; }
 
-        public bool loop
-        {
-            get { return m_Loop; }
-            set { m_Loop = value; }
-        }
+        public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
 
-        public float spatialBlend
-        {
-            get { return m_SpatialBlend; }
-            set { m_SpatialBlend = Mathf.Clamp01(value); }
-        }
+        // Clips last 0 s here, so only a looping source goes on playing.
+        public bool isPlaying => m_Playing && loop && clip != null;
 
-        /// <summary>Playing while looping, else for the clip's length (0 for placeholders).</summary>
-        public bool isPlaying
-        {
-            get
-            {
-                if (!m_Playing || m_Clip == null)
-                {
-                    return false;
-                }
-                return m_Loop || Time.time < m_StartTime + m_Clip.length;
-            }
-        }
+        public void Play() => m_Playing = true;
 
-        public void Play()
-        {
-            m_Playing = true;
-            m_StartTime = Time.time;
-        }
-
-        public void Stop()
-        {
-            m_Playing = false;
-        }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-        }
+        public void Stop() => m_Playing = false;
     }
 
-    /// <summary>Where sound would be heard from.</summary>
     public sealed class AudioListener : Behaviour
     {
     }
 
-    /// <summary>A camera's settings; nothing is drawn.</summary>
+    // A camera's settings; nothing is drawn.
     public sealed class Camera : Behaviour
     {
-        [SerializeField] private int m_CullingMask = -1;
-        [SerializeField] private float m_Aspect = 16f / 9f;
-        [SerializeField] private float m_OrthographicSize = 5f;
-        [SerializeField] private bool m_Orthographic;
-        [SerializeField] private float m_FieldOfView = 60f;
+        [field: SerializeField] public int cullingMask { get; set; } = -1;
 
-        /// <summary>The first enabled camera tagged "MainCamera", else the first enabled camera.</summary>
-        public static Camera main
-        {
-            get
-            {
-                Camera first = null;
-                foreach (Camera c in FindObjectsOfType<Camera>())
-                {
-                    if (!c.isActiveAndEnabled)
-                    {
-                        continue;
-                    }
-                    if (c.gameObject.tag == "MainCamera")
-                    {
-                        return c;
-                    }
-                    if (first == null)
-                    {
-                        first = c;
-                    }
-                }
-                return first;
-            }
-        }
+        [field: SerializeField] public float orthographicSize { get; set; } = 5f;
 
-        public int cullingMask
-        {
-            get { return m_CullingMask; }
-            set { m_CullingMask = value; }
-        }
+        [field: SerializeField] public bool orthographic { get; set; }
 
-        public float aspect
-        {
-            get { return m_Aspect; }
-            set { m_Aspect = value; }
-        }
-
-        public float orthographicSize
-        {
-            get { return m_OrthographicSize; }
-            set { m_OrthographicSize = value; }
-        }
-
-        public bool orthographic
-        {
-            get { return m_Orthographic; }
-            set { m_Orthographic = value; }
-        }
-
-        public float fieldOfView
-        {
-            get { return m_FieldOfView; }
-            set { m_FieldOfView = value; }
-        }
+        public float aspect => 16f / 9f;
     }
 
-    /// <summary>A colour set; a blank placeholder otherwise.</summary>
     public class Material : Object
     {
         [SerializeField] private Color m_Color = Color.white;
@@ -226,7 +76,7 @@ namespace UnityEngine
         {
         }
 
-        /// <summary>A copy of source (its name and colour).</summary>
+        // A copy of source's name and colour.
         public Material(Material source)
         {
             if (source != null)
@@ -236,14 +86,9 @@ namespace UnityEngine
             }
         }
 
-        public Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; }
-        }
+        public Color color { get => m_Color; set => m_Color = value; }
     }
 
-    /// <summary>A blank picture.</summary>
     public sealed class Sprite : Object
     {
         internal Sprite()
@@ -251,20 +96,15 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Something drawn; here its on/off state, a unit box around its transform, and its material.</summary>
+    // Something drawn; here its on/off state, a unit box around its transform, and its material.
     public class Renderer : Component
     {
-        [SerializeField] private bool m_Enabled = true;
         [SerializeField] private Material m_SharedMaterial;
         private Material m_OwnMaterial;
 
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
+        [field: SerializeField] public bool enabled { get; set; } = true;
 
-        /// <summary>World box: centred on the transform, one unit scaled by the hierarchy's scale.</summary>
+        // Centred on the transform, one unit scaled by the hierarchy's scale.
         public Bounds bounds
         {
             get
@@ -279,20 +119,14 @@ namespace UnityEngine
             }
         }
 
-        public Material sharedMaterial
-        {
-            get { return m_SharedMaterial; }
-            set { m_SharedMaterial = value; m_OwnMaterial = null; }
-        }
-
-        /// <summary>This renderer's own material: the first access copies the shared one, as Unity does.</summary>
+        // The renderer's own material: the first access copies the shared one, as Unity does.
         public Material material
         {
             get
             {
                 if (m_OwnMaterial == null || m_SharedMaterial != m_OwnMaterial)
                 {
-                    m_OwnMaterial = m_SharedMaterial != null ? new Material(m_SharedMaterial) : new Material();
+                    m_OwnMaterial = new Material(m_SharedMaterial);
                     if (m_SharedMaterial != null)
                     {
                         m_OwnMaterial.name = m_SharedMaterial.name + " (Instance)";
@@ -301,79 +135,65 @@ namespace UnityEngine
                 }
                 return m_OwnMaterial;
             }
-            set { m_SharedMaterial = value; m_OwnMaterial = value; }
         }
     }
 
-    /// <summary>A renderer of a mesh.</summary>
     public class MeshRenderer : Renderer
     {
     }
 
-    /// <summary>A particle effect; only its start colour and play state are kept.</summary>
-    public sealed class ParticleSystem : Component
+    public enum ParticleSystemStopAction
     {
-        /// <summary>A colour or gradient; here one colour.</summary>
-        [Serializable]
+        None,
+        Disable
+    }
+
+    // A particle effect: its start colour, and how long it plays (from each enable, as playOnAwake does) before its stop action.
+    // A Behaviour here, unlike Unity's Component, so that the engine sends it OnEnable.
+    public sealed class ParticleSystem : Behaviour
+    {
         public struct MinMaxGradient
         {
             [SerializeField] private Color m_Color;
 
-            public MinMaxGradient(Color color)
-            {
-                m_Color = color;
-            }
+            public Color color => m_Color;
 
-            public Color color
-            {
-                get { return m_Color; }
-                set { m_Color = value; }
-            }
-
-            public static implicit operator MinMaxGradient(Color color)
-            {
-                return new MinMaxGradient(color);
-            }
+            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient { m_Color = color };
         }
 
-        /// <summary>The main settings; a copy still writes through to its system.</summary>
+        // The main settings; a copy still writes through to its system.
         public struct MainModule
         {
             private readonly ParticleSystem system;
 
-            internal MainModule(ParticleSystem system)
+            internal MainModule(ParticleSystem system) => this.system = system;
+
+            public MinMaxGradient startColor { get => system.m_StartColor; set => system.m_StartColor = value; }
+
+            public float duration { get => system.m_Duration; set => system.m_Duration = value; }
+
+            public ParticleSystemStopAction stopAction { get => system.m_StopAction; set => system.m_StopAction = value; }
+        }
+
+        [SerializeField] private MinMaxGradient m_StartColor = Color.white;
+        [SerializeField] private float m_Duration = 1f;
+        [SerializeField] private ParticleSystemStopAction m_StopAction;
+        private float m_StopTime = float.PositiveInfinity;
+
+        public MainModule main => new MainModule(this);
+
+        private void OnEnable() => m_StopTime = Time.time + m_Duration;
+
+        private void Update()
+        {
+            if (Time.time + 1e-4f >= m_StopTime) // slack for float time
             {
-                this.system = system;
+                m_StopTime = float.PositiveInfinity;
+                if (m_StopAction == ParticleSystemStopAction.Disable)
+                {
+                    gameObject.SetActive(false);
+                }
             }
-
-            public MinMaxGradient startColor
-            {
-                get { return system.m_StartColor; }
-                set { system.m_StartColor = value; }
-            }
-        }
-
-        [SerializeField] private MinMaxGradient m_StartColor = new MinMaxGradient(Color.white);
-        [SerializeField] private bool m_Playing;
-
-        public MainModule main
-        {
-            get { return new MainModule(this); }
-        }
-
-        public bool isPlaying
-        {
-            get { return m_Playing; }
-        }
-
-        public void Play()
-        {
-            m_Playing = true;
-        }
-
-        public void Stop()
-        {
-            m_Playing = false;
         }
     }
 }

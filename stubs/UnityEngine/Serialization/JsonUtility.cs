@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -11,66 +12,43 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    /// <summary>Reads and writes JSON the way Unity's JsonUtility does (serialized fields only).</summary>
     public static class JsonUtility
     {
         private static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
         private static readonly Dictionary<string, Object> placeholders = new Dictionary<string, Object>();
+        private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
-        /// <summary>The serialized fields of obj as JSON; a UnityEngine.Object reference is written as its name.</summary>
+        // An engine object reference is written as its name.
         public static string ToJson(object obj)
-        {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
         {
             if (obj == null)
             {
                 return "";
             }
-            var options = new JsonWriterOptions { Indented = prettyPrint, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-            if (prettyPrint)
+            using var stream = new MemoryStream();
+            using (var writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
             {
-                options.IndentSize = 4;
+                WriteObject(writer, obj, obj.GetType());
             }
-            using (var stream = new MemoryStream())
-            {
-                using (var writer = new Utf8JsonWriter(stream, options))
-                {
-                    WriteObject(writer, obj, obj.GetType());
-                }
-                return Encoding.UTF8.GetString(stream.ToArray());
-            }
+            return Encoding.UTF8.GetString(stream.ToArray());
         }
 
+        // Fields missing from the JSON keep their initial values.
         public static T FromJson<T>(string json)
-        {
-            object o = FromJson(json, typeof(T));
-            return o == null ? default(T) : (T)o;
-        }
-
-        /// <summary>A new instance of type filled from json (fields missing from the JSON keep their initial values).</summary>
-        public static object FromJson(string json, Type type)
         {
             if (string.IsNullOrEmpty(json))
             {
-                return null;
+                return default;
             }
-            if (type == null)
+            if (typeof(Object).IsAssignableFrom(typeof(T)))
             {
-                throw new ArgumentNullException("type");
+                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + typeof(T).Name + ".'");
             }
-            if (typeof(Object).IsAssignableFrom(type))
-            {
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            }
-            object target = Activator.CreateInstance(type, true);
+            object target = Activator.CreateInstance(typeof(T), true);
             Read(json, target);
-            return target;
+            return (T)target;
         }
 
-        /// <summary>Fills the serialized fields of objectToOverwrite (a plain object, MonoBehaviour or ScriptableObject) from json.</summary>
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             if (string.IsNullOrEmpty(json))
@@ -109,15 +87,15 @@ namespace UnityEngine
             }
         }
 
-        // ---- writing ----
+        private static object Warn(string message, object result)
+        {
+            Debug.LogWarning("JsonUtility: " + message);
+            return result;
+        }
 
         private static void WriteObject(Utf8JsonWriter w, object obj, Type type)
         {
-            var receiver = obj as ISerializationCallbackReceiver;
-            if (receiver != null)
-            {
-                receiver.OnBeforeSerialize();
-            }
+            (obj as ISerializationCallbackReceiver)?.OnBeforeSerialize();
             w.WriteStartObject();
             foreach (FieldInfo f in SerializationRules.Fields(type))
             {
@@ -131,39 +109,41 @@ namespace UnityEngine
         {
             if (typeof(Object).IsAssignableFrom(t))
             {
-                Object o = (Object)v;
-                if (o == null)
-                {
-                    w.WriteNullValue();
-                }
-                else
-                {
-                    w.WriteStringValue(o.name);
-                }
-                return;
+                w.WriteStringValue((Object)v == null ? null : ((Object)v).name); // null writes null
             }
-            if (t == typeof(string))
+            else if (t == typeof(string))
             {
                 w.WriteStringValue((string)v ?? "");
-                return;
             }
-            if (v == null)
+            else if (v == null)
             {
                 w.WriteNullValue();
-                return;
             }
-            if (t.IsEnum)
+            else if (v is bool b)
             {
-                w.WriteNumberValue(Convert.ToInt64(v, CultureInfo.InvariantCulture));
-                return;
+                w.WriteBooleanValue(b);
             }
-            if (t.IsPrimitive)
+            else if ((v is float || v is double) && !double.IsFinite(Convert.ToDouble(v)))
             {
-                WritePrimitive(w, v);
-                return;
+                w.WriteStringValue(((IFormattable)v).ToString(null, Inv)); // NaN and infinities
             }
-            Type element = SerializationRules.ElementType(t);
-            if (element != null)
+            else if (v is float f)
+            {
+                w.WriteNumberValue(f);
+            }
+            else if (v is double d)
+            {
+                w.WriteNumberValue(d);
+            }
+            else if (v is ulong u)
+            {
+                w.WriteNumberValue(u);
+            }
+            else if (t.IsEnum || t.IsPrimitive)
+            {
+                w.WriteNumberValue(Convert.ToInt64(v, Inv));
+            }
+            else if (SerializationRules.ElementType(t) is Type element)
             {
                 w.WriteStartArray();
                 foreach (object item in (IEnumerable)v)
@@ -171,76 +151,30 @@ namespace UnityEngine
                     WriteValue(w, item, element);
                 }
                 w.WriteEndArray();
-                return;
             }
-            WriteObject(w, v, t);
-        }
-
-        private static void WritePrimitive(Utf8JsonWriter w, object v)
-        {
-            switch (Type.GetTypeCode(v.GetType()))
+            else
             {
-                case TypeCode.Boolean:
-                    w.WriteBooleanValue((bool)v);
-                    break;
-                case TypeCode.Single:
-                    float f = (float)v;
-                    if (float.IsNaN(f) || float.IsInfinity(f))
-                    {
-                        w.WriteStringValue(f.ToString(CultureInfo.InvariantCulture));
-                    }
-                    else
-                    {
-                        w.WriteNumberValue(f);
-                    }
-                    break;
-                case TypeCode.Double:
-                    double d = (double)v;
-                    if (double.IsNaN(d) || double.IsInfinity(d))
-                    {
-                        w.WriteStringValue(d.ToString(CultureInfo.InvariantCulture));
-                    }
-                    else
-                    {
-                        w.WriteNumberValue(d);
-                    }
-                    break;
-                case TypeCode.UInt64:
-                    w.WriteNumberValue((ulong)v);
-                    break;
-                case TypeCode.Char:
-                    w.WriteNumberValue((char)v);
-                    break;
-                default:
-                    w.WriteNumberValue(Convert.ToInt64(v, CultureInfo.InvariantCulture));
-                    break;
+                WriteObject(w, v, t);
             }
         }
-
-        // ---- reading ----
 
         private static void ReadInto(JsonElement el, object target)
         {
-            foreach (FieldInfo f in SerializationRules.Fields(target.GetType()))
+            List<FieldInfo> fields = SerializationRules.Fields(target.GetType());
+            foreach (FieldInfo f in fields)
             {
-                JsonElement v;
-                if (el.TryGetProperty(f.Name, out v))
+                if (el.TryGetProperty(f.Name, out JsonElement v))
                 {
                     f.SetValue(target, ReadValue(v, f.FieldType, f.GetValue(target)));
                 }
             }
-            JsonElement name;
-            Object asset = target as Object;
-            if (asset != null && !(asset is Component) && !(asset is GameObject) && el.TryGetProperty("name", out name)
-                && name.ValueKind == JsonValueKind.String && SerializationRules.Fields(target.GetType()).Find(f => f.Name == "name") == null)
+            // an asset made from data may carry its name
+            if (target is Object asset && asset != null && !(asset is Component) && !(asset is GameObject) && el.TryGetProperty("name", out JsonElement name)
+                && name.ValueKind == JsonValueKind.String && !fields.Exists(f => f.Name == "name"))
             {
                 asset.name = name.GetString();
             }
-            var receiver = target as ISerializationCallbackReceiver;
-            if (receiver != null)
-            {
-                receiver.OnAfterDeserialize();
-            }
+            (target as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
 
         private static object ReadValue(JsonElement el, Type t, object existing)
@@ -249,7 +183,8 @@ namespace UnityEngine
             {
                 return ReadReference(el, t, existing);
             }
-            if (el.ValueKind == JsonValueKind.Null || el.ValueKind == JsonValueKind.Undefined)
+            JsonValueKind k = el.ValueKind;
+            if (k == JsonValueKind.Null || k == JsonValueKind.Undefined)
             {
                 return t.IsValueType ? existing : null;
             }
@@ -257,49 +192,34 @@ namespace UnityEngine
             {
                 if (t == typeof(string))
                 {
-                    return el.ValueKind == JsonValueKind.String ? el.GetString() : el.GetRawText();
+                    return k == JsonValueKind.String ? el.GetString() : el.GetRawText();
                 }
                 if (t.IsEnum)
                 {
-                    if (el.ValueKind == JsonValueKind.String)
-                    {
-                        return Enum.Parse(t, el.GetString(), true);
-                    }
-                    return Enum.ToObject(t, el.GetInt64());
+                    return k == JsonValueKind.String ? Enum.Parse(t, el.GetString(), true) : Enum.ToObject(t, el.GetInt64());
                 }
                 if (t.IsPrimitive)
                 {
                     return ReadPrimitive(el, t);
                 }
-                Type element = SerializationRules.ElementType(t);
-                if (element != null)
+                if (SerializationRules.ElementType(t) is Type element)
                 {
-                    if (el.ValueKind != JsonValueKind.Array)
+                    if (k != JsonValueKind.Array)
                     {
                         return existing;
                     }
-                    var items = new List<object>();
-                    foreach (JsonElement item in el.EnumerateArray())
-                    {
-                        items.Add(ReadValue(item, element, element.IsValueType ? Activator.CreateInstance(element) : null));
-                    }
+                    object[] items = el.EnumerateArray().Select(i => ReadValue(i, element, element.IsValueType ? Activator.CreateInstance(element) : null)).ToArray();
                     if (t.IsArray)
                     {
-                        Array array = Array.CreateInstance(element, items.Count);
-                        for (int i = 0; i < items.Count; i++)
-                        {
-                            array.SetValue(items[i], i);
-                        }
+                        Array array = Array.CreateInstance(element, items.Length);
+                        Array.Copy(items, array, items.Length);
                         return array;
                     }
                     var list = (IList)Activator.CreateInstance(t);
-                    foreach (object item in items)
-                    {
-                        list.Add(item);
-                    }
+                    Array.ForEach(items, i => list.Add(i));
                     return list;
                 }
-                if (el.ValueKind == JsonValueKind.Object)
+                if (k == JsonValueKind.Object)
                 {
                     if (t.IsAbstract || t.IsInterface)
                     {
@@ -309,165 +229,81 @@ namespace UnityEngine
                     ReadInto(el, instance);
                     return instance;
                 }
-                object converted;
-                if (TryImplicit(el, t, out converted))
+                // a scalar through an implicit conversion of t (ObscuredInt from 100, ObscuredString from "text")
+                Type[] sources = k == JsonValueKind.Number ? new[] { typeof(int), typeof(float), typeof(double), typeof(long) }
+                    : k == JsonValueKind.String ? new[] { typeof(string) }
+                    : k == JsonValueKind.True || k == JsonValueKind.False ? new[] { typeof(bool) } : Type.EmptyTypes;
+                foreach (Type source in sources)
                 {
-                    return converted;
+                    MethodInfo m = Array.Find(t.GetMethods(BindingFlags.Public | BindingFlags.Static), c => c.Name == "op_Implicit" && c.ReturnType == t
+                        && c.GetParameters() is var ps && ps.Length == 1 && ps[0].ParameterType == source);
+                    if (m != null && (source != typeof(int) || el.TryGetInt32(out _)) && (source != typeof(long) || el.TryGetInt64(out _)))
+                    {
+                        return m.Invoke(null, new[] { source == typeof(string) ? el.GetString() : ReadPrimitive(el, source) });
+                    }
                 }
             }
-            catch (Exception e) when (e is FormatException || e is InvalidOperationException || e is OverflowException || e is ArgumentException)
+            catch (Exception e) when (e is FormatException or InvalidOperationException or OverflowException or ArgumentException)
             {
-                Debug.LogWarning("JsonUtility: cannot read " + el.GetRawText() + " as " + t.Name + ": " + e.Message);
+                Warn("cannot read " + el.GetRawText() + " as " + t.Name + ": " + e.Message, null);
             }
             return existing;
         }
 
         private static object ReadPrimitive(JsonElement el, Type t)
         {
+            JsonValueKind k = el.ValueKind;
+            bool isBool = k == JsonValueKind.True || k == JsonValueKind.False;
             if (t == typeof(bool))
             {
-                if (el.ValueKind == JsonValueKind.True || el.ValueKind == JsonValueKind.False)
-                {
-                    return el.GetBoolean();
-                }
-                if (el.ValueKind == JsonValueKind.Number)
-                {
-                    return el.GetDouble() != 0;
-                }
-                return bool.Parse(el.GetString());
+                return isBool ? el.GetBoolean() : k == JsonValueKind.Number ? el.GetDouble() != 0 : bool.Parse(el.GetString());
             }
-            if (t == typeof(char) && el.ValueKind == JsonValueKind.String)
+            if (t == typeof(char) && k == JsonValueKind.String)
             {
                 string s = el.GetString();
                 return s.Length > 0 ? s[0] : '\0';
             }
-            if (el.ValueKind == JsonValueKind.True || el.ValueKind == JsonValueKind.False)
+            if (isBool || k == JsonValueKind.String)
             {
-                return Convert.ChangeType(el.GetBoolean() ? 1 : 0, t, CultureInfo.InvariantCulture);
+                return Convert.ChangeType(isBool ? (object)(el.GetBoolean() ? 1 : 0) : double.Parse(el.GetString(), NumberStyles.Float, Inv), t, Inv);
             }
-            if (el.ValueKind == JsonValueKind.String)
-            {
-                return Convert.ChangeType(double.Parse(el.GetString(), NumberStyles.Float, CultureInfo.InvariantCulture), t, CultureInfo.InvariantCulture);
-            }
-            long l;
-            if (t == typeof(long) && el.TryGetInt64(out l))
+            if (t == typeof(long) && el.TryGetInt64(out long l))
             {
                 return l;
             }
-            ulong ul;
-            if (t == typeof(ulong) && el.TryGetUInt64(out ul))
+            if (t == typeof(ulong) && el.TryGetUInt64(out ulong ul))
             {
                 return ul;
             }
-            if (t == typeof(float))
-            {
-                return el.GetSingle();
-            }
-            if (t == typeof(double))
-            {
-                return el.GetDouble();
-            }
-            return Convert.ChangeType(el.GetDouble(), t, CultureInfo.InvariantCulture);
+            return t == typeof(float) ? el.GetSingle() : Convert.ChangeType(el.GetDouble(), t, Inv);
         }
 
-        /// <summary>A JSON scalar through an implicit conversion operator of t (ObscuredInt from 100, ObscuredString from "text").</summary>
-        private static bool TryImplicit(JsonElement el, Type t, out object result)
-        {
-            result = null;
-            Type[] sources;
-            switch (el.ValueKind)
-            {
-                case JsonValueKind.Number:
-                    sources = new[] { typeof(int), typeof(float), typeof(double), typeof(long) };
-                    break;
-                case JsonValueKind.String:
-                    sources = new[] { typeof(string) };
-                    break;
-                case JsonValueKind.True:
-                case JsonValueKind.False:
-                    sources = new[] { typeof(bool) };
-                    break;
-                default:
-                    return false;
-            }
-            foreach (Type source in sources)
-            {
-                if ((source == typeof(int) || source == typeof(long)) && !IsIntegral(el, source))
-                {
-                    continue;
-                }
-                foreach (MethodInfo m in t.GetMethods(BindingFlags.Public | BindingFlags.Static))
-                {
-                    if (m.Name != "op_Implicit" || m.ReturnType != t)
-                    {
-                        continue;
-                    }
-                    ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length == 1 && ps[0].ParameterType == source)
-                    {
-                        result = m.Invoke(null, new[] { ReadPrimitiveOrString(el, source) });
-                        return true;
-                    }
-                }
-            }
-            return false;
-        }
-
-        private static bool IsIntegral(JsonElement el, Type source)
-        {
-            int i;
-            long l;
-            return source == typeof(int) ? el.TryGetInt32(out i) : el.TryGetInt64(out l);
-        }
-
-        private static object ReadPrimitiveOrString(JsonElement el, Type t)
-        {
-            return t == typeof(string) ? el.GetString() : ReadPrimitive(el, t);
-        }
-
-        /// <summary>The data-file reference rule: object → new instance, string → asset by name, null → null.</summary>
+        // The data-file reference rule: object → new instance, string → asset by name, null → null.
         private static object ReadReference(JsonElement el, Type t, object existing)
         {
-            switch (el.ValueKind)
+            if (el.ValueKind != JsonValueKind.Object)
             {
-                case JsonValueKind.Null:
-                    return null;
-                case JsonValueKind.String:
-                    return FindAsset(el.GetString(), t);
-                case JsonValueKind.Object:
-                    Type concrete = t;
-                    JsonElement typeName;
-                    if (el.TryGetProperty("$type", out typeName) && typeName.ValueKind == JsonValueKind.String)
-                    {
-                        concrete = ResolveType(typeName.GetString(), t);
-                        if (concrete == null || !t.IsAssignableFrom(concrete))
-                        {
-                            Debug.LogWarning("JsonUtility: type '" + typeName.GetString() + "' not found or not a " + t.Name);
-                            return existing;
-                        }
-                    }
-                    if (concrete.IsAbstract)
-                    {
-                        Debug.LogWarning("JsonUtility: a " + t.Name + " field needs \"$type\" naming a concrete type");
-                        return existing;
-                    }
-                    if (typeof(Component).IsAssignableFrom(concrete) || concrete == typeof(GameObject))
-                    {
-                        Debug.LogWarning("JsonUtility: cannot create a " + concrete.Name + " from data; name a registered prefab instead");
-                        return existing;
-                    }
-                    Object instance = typeof(ScriptableObject).IsAssignableFrom(concrete)
-                        ? ScriptableObject.CreateInstance(concrete)
-                        : (Object)Activator.CreateInstance(concrete, true);
-                    ReadInto(el, instance);
-                    return instance;
-                default:
-                    Debug.LogWarning("JsonUtility: cannot read " + el.GetRawText() + " as a " + t.Name + " reference");
-                    return existing;
+                return el.ValueKind == JsonValueKind.Null ? null : el.ValueKind == JsonValueKind.String ? FindAsset(el.GetString(), t)
+                    : Warn("cannot read " + el.GetRawText() + " as a " + t.Name + " reference", existing);
             }
+            bool named = el.TryGetProperty("$type", out JsonElement typeName) && typeName.ValueKind == JsonValueKind.String;
+            Type concrete = named ? ResolveType(typeName.GetString(), t) : t;
+            string problem = concrete == null ? "type '" + typeName.GetString() + "' not found or not a " + t.Name
+                : concrete.IsAbstract ? "a " + t.Name + " field needs \"$type\" naming a concrete type"
+                : typeof(Component).IsAssignableFrom(concrete) || concrete == typeof(GameObject) ? "cannot create a " + concrete.Name + " from data; name a registered prefab instead"
+                : null;
+            if (problem != null)
+            {
+                return Warn(problem, existing);
+            }
+            Object instance = typeof(ScriptableObject).IsAssignableFrom(concrete)
+                ? ScriptableObject.CreateInstance(concrete)
+                : (Object)Activator.CreateInstance(concrete, true);
+            ReadInto(el, instance);
+            return instance;
         }
 
-        /// <summary>A registered prefab (or its component), else a blank named placeholder of an art type.</summary>
+        // A registered prefab (or its component), else a blank named placeholder of an art type.
         private static object FindAsset(string name, Type t)
         {
             if (string.IsNullOrEmpty(name))
@@ -479,30 +315,23 @@ namespace UnityEngine
                 GameObject prefab = Engine.GetPrefab(name);
                 if (prefab == null)
                 {
-                    Debug.LogWarning("JsonUtility: no prefab named '" + name + "' is registered");
-                    return null;
+                    return Warn("no prefab named '" + name + "' is registered", null);
                 }
                 if (t == typeof(GameObject))
                 {
                     return prefab;
                 }
                 Component c = prefab.GetComponent(t);
-                if (c == null)
-                {
-                    Debug.LogWarning("JsonUtility: prefab '" + name + "' has no " + t.Name);
-                }
-                return c;
+                return c == null ? Warn("prefab '" + name + "' has no " + t.Name, c) : c;
             }
             if (t.IsAbstract || typeof(ScriptableObject).IsAssignableFrom(t))
             {
-                Debug.LogWarning("JsonUtility: cannot make a " + t.Name + " named '" + name + "'");
-                return null;
+                return Warn("cannot make a " + t.Name + " named '" + name + "'", null);
             }
             string key = t.FullName + "/" + name;
             lock (placeholders)
             {
-                Object o;
-                if (!placeholders.TryGetValue(key, out o) || o == null)
+                if (!placeholders.TryGetValue(key, out Object o) || o == null)
                 {
                     o = (Object)Activator.CreateInstance(t, true);
                     o.name = name;
@@ -512,53 +341,29 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A type derived from baseType by full name, else by short class name, in every loaded assembly.</summary>
-        internal static Type ResolveType(string name, Type baseType)
+        // A type derived from baseType by full name, else by short class name, in every loaded assembly.
+        private static Type ResolveType(string name, Type baseType)
         {
             string key = baseType.FullName + "|" + name;
             lock (typeCache)
             {
-                Type found;
-                if (typeCache.TryGetValue(key, out found))
+                if (typeCache.TryGetValue(key, out Type found))
                 {
                     return found;
                 }
-                foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-                {
-                    found = a.GetType(name, false);
-                    if (found != null && baseType.IsAssignableFrom(found))
+                Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
+                found = assemblies.Select(a => a.GetType(name, false)).FirstOrDefault(c => c != null && baseType.IsAssignableFrom(c))
+                    ?? assemblies.SelectMany(a =>
                     {
-                        break;
-                    }
-                    found = null;
-                }
-                if (found == null)
-                {
-                    foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-                    {
-                        Type[] types;
                         try
                         {
-                            types = a.GetTypes();
+                            return a.GetTypes();
                         }
                         catch (ReflectionTypeLoadException e)
                         {
-                            types = e.Types;
+                            return e.Types;
                         }
-                        foreach (Type candidate in types)
-                        {
-                            if (candidate != null && candidate.Name == name && baseType.IsAssignableFrom(candidate))
-                            {
-                                found = candidate;
-                                break;
-                            }
-                        }
-                        if (found != null)
-                        {
-                            break;
-                        }
-                    }
-                }
+                    }).FirstOrDefault(c => c != null && c.Name == name && baseType.IsAssignableFrom(c));
                 if (found != null)
                 {
                     typeCache[key] = found;

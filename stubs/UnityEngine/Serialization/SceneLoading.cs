@@ -1,16 +1,13 @@
 // Part of the headless Unity engine stand-in for this project: the scene-file part of loading (data files, wiring of unset references).
 using System;
-using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
 {
-    /// <summary>What a scene file would do: fill serialized fields from data, and give unset engine references objects.</summary>
     public static class SceneLoading
     {
-        private const int MaxDepth = 6;
-
-        /// <summary>Fills target's serialized fields from Resources/&lt;resourceName&gt;.json (JsonUtility.FromJsonOverwrite).</summary>
+        // Fills target's serialized fields from Resources/<resourceName>.json.
         public static void Fill(Object target, string resourceName)
         {
             TextAsset data = Resources.Load<TextAsset>(resourceName);
@@ -22,20 +19,9 @@ namespace UnityEngine
             JsonUtility.FromJsonOverwrite(data.text, target);
         }
 
-        /// <summary>Adds a T to go and wires its unset references.</summary>
-        public static T AddWired<T>(GameObject go) where T : Component
-        {
-            T c = go.AddComponent<T>();
-            Wire(c);
-            return c;
-        }
-
-        /// <summary>
-        /// Gives each still-unset serialized GameObject/Component field of c an object: a child named like the field
-        /// (with the field's component, wired in turn), the one scene object of a game MonoBehaviour type that the scene
-        /// already holds, or, for a field named like a prefab or template, a new asset built the same way. Arrays and
-        /// lists are left alone.
-        /// </summary>
+        // Gives each still-unset serialized GameObject/Component field of c an object: for a field named like a prefab or
+        // template a new asset, else the one scene object of a game MonoBehaviour type that the scene already holds, else a
+        // child named like the field; new components are wired in turn. Arrays and lists are left alone.
         public static void Wire(Component c)
         {
             Wire(c, 0);
@@ -43,7 +29,7 @@ namespace UnityEngine
 
         private static void Wire(Component c, int depth)
         {
-            if (c == null || depth > MaxDepth || IsEngineType(c.GetType()))
+            if (c == null || depth > 6 || IsEngineType(c.GetType()))
             {
                 return;
             }
@@ -52,92 +38,50 @@ namespace UnityEngine
                 Type t = f.FieldType;
                 bool isGameObject = t == typeof(GameObject);
                 if (!isGameObject && (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(Component)
-                    || t == typeof(Behaviour) || t == typeof(MonoBehaviour)))
+                    || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) || f.GetValue(c) is Object current && current != null)
                 {
                     continue;
                 }
-                object current = f.GetValue(c);
-                if (current != null && (Object)current != null)
-                {
-                    continue;
-                }
-                bool asset = f.Name.Contains("Prefab") || f.Name.Contains("prefab") || f.Name.Contains("Template");
-                object value;
-                if (asset)
-                {
-                    value = MakeAsset(f.Name, t, depth);
-                }
-                else if (!isGameObject && typeof(MonoBehaviour).IsAssignableFrom(t) && !IsEngineType(t) && TryFindSingle(t, c, out value))
-                {
-                    // a dialog or panel that the scene already holds once is shared
-                }
-                else
-                {
-                    value = MakeChild(c.transform, f.Name, t, depth);
-                }
+                object value = f.Name.Contains("Prefab") || f.Name.Contains("prefab") || f.Name.Contains("Template")
+                    ? Make(f.Name, null, t, depth)
+                    : (!isGameObject && typeof(MonoBehaviour).IsAssignableFrom(t) && !IsEngineType(t) ? FindSingle(t, c) : null)
+                        ?? Make(f.Name, c.transform, t, depth);
                 f.SetValue(c, value);
             }
         }
 
-        private static object MakeChild(Transform parent, string name, Type t, int depth)
+        // A new object named name: a child of parent, or an asset without one.
+        private static object Make(string name, Transform parent, Type t, int depth)
         {
             var go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            return Populate(go, t, depth);
-        }
-
-        private static object MakeAsset(string name, Type t, int depth)
-        {
-            var go = new GameObject(name);
-            Engine.MarkAsset(go);
-            return Populate(go, t, depth);
-        }
-
-        private static object Populate(GameObject go, Type t, int depth)
-        {
-            if (t == typeof(GameObject))
+            if (parent is null)
             {
-                return go;
+                Engine.MarkAsset(go);
             }
-            if (t == typeof(Transform))
+            else
             {
-                return go.transform;
+                go.transform.SetParent(parent, false);
+            }
+            if (t == typeof(GameObject) || t == typeof(Transform))
+            {
+                return t == typeof(GameObject) ? go : go.transform;
             }
             Component added = go.AddComponent(t);
             Wire(added, depth + 1);
             return added;
         }
 
-        /// <summary>The one live scene object (active or not) of type t, other than the one being wired.</summary>
-        private static bool TryFindSingle(Type t, Component self, out object found)
+        // The one live scene object (active or not) of type t other than self, else null.
+        private static Component FindSingle(Type t, Component self)
         {
-            found = null;
-            var all = new List<Component>();
-            foreach (GameObject root in Engine.Roots)
-            {
-                if (root == null || root.IsAsset)
-                {
-                    continue;
-                }
-                foreach (Component candidate in root.GetComponentsInChildren(t, true))
-                {
-                    if (candidate != self && !candidate.gameObject.IsAsset)
-                    {
-                        all.Add(candidate);
-                    }
-                }
-            }
-            if (all.Count != 1)
-            {
-                return false;
-            }
-            found = all[0];
-            return true;
+            Component[] all = Engine.Roots.Where(root => root != null && !root.IsAsset).SelectMany(root => root.GetComponentsInChildren(t, true))
+                .Where(candidate => candidate != self && !candidate.gameObject.IsAsset).ToArray();
+            return all.Length == 1 ? all[0] : null;
         }
 
         private static bool IsEngineType(Type t)
         {
-            return t.Namespace != null && (t.Namespace == "UnityEngine" || t.Namespace.StartsWith("UnityEngine.", StringComparison.Ordinal));
+            return (t.Namespace + ".").StartsWith("UnityEngine.", StringComparison.Ordinal);
         }
     }
 }

@@ -1,67 +1,53 @@
 // Part of the headless Unity engine stand-in for this project: Unity's rules for which fields are serialized.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
 {
-    /// <summary>Which fields Unity serializes (scene/prefab data, Instantiate clones, JsonUtility).</summary>
+    // Which fields Unity serializes (scene/prefab data, Instantiate clones, JsonUtility).
     internal static class SerializationRules
     {
         private static readonly Dictionary<Type, List<FieldInfo>> cache = new Dictionary<Type, List<FieldInfo>>();
         private static readonly Dictionary<Type, bool> typeCache = new Dictionary<Type, bool>();
 
-        /// <summary>The serialized instance fields of t, base classes first, engine base classes excluded.</summary>
+        // The serialized instance fields of t, base classes first, engine base classes excluded.
         public static List<FieldInfo> Fields(Type t)
         {
+            if (t == null || t == typeof(object) || t == typeof(ValueType) || t == typeof(Object) || t == typeof(Component)
+                || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(ScriptableObject))
+            {
+                return new List<FieldInfo>();
+            }
             lock (cache)
             {
-                List<FieldInfo> list;
-                if (cache.TryGetValue(t, out list))
+                if (!cache.TryGetValue(t, out List<FieldInfo> list))
                 {
-                    return list;
-                }
-                var chain = new List<Type>();
-                for (Type b = t; b != null && !IsStopType(b); b = b.BaseType)
-                {
-                    chain.Insert(0, b);
-                }
-                list = new List<FieldInfo>();
-                foreach (Type b in chain)
-                {
-                    foreach (FieldInfo f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    list = new List<FieldInfo>(Fields(t.BaseType));
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
+                        if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
+                            && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializable(f.FieldType))
                         {
-                            continue;
+                            list.Add(f);
                         }
-                        if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))
-                        {
-                            continue;
-                        }
-                        if (!IsSerializable(f.FieldType))
-                        {
-                            continue;
-                        }
-                        list.Add(f);
                     }
+                    cache[t] = list;
                 }
-                cache[t] = list;
                 return list;
             }
         }
 
-        /// <summary>Whether a field of type t is serialized at all (Unity's field-type rules, kept lenient for the stand-in's own types).</summary>
+        // Unity's field-type rules, kept lenient for the stand-in's own types.
         public static bool IsSerializable(Type t)
         {
             lock (typeCache)
             {
-                bool ok;
-                if (!typeCache.TryGetValue(t, out ok))
+                if (!typeCache.TryGetValue(t, out bool ok))
                 {
                     typeCache[t] = true; // guards against recursion through self-referencing types
-                    ok = Compute(t);
-                    typeCache[t] = ok;
+                    typeCache[t] = ok = Compute(t);
                 }
                 return ok;
             }
@@ -83,39 +69,20 @@ namespace UnityEngine
             {
                 return ElementType(element) == null && IsSerializable(element);
             }
-            if (t.IsAbstract || (t.IsGenericType && t.Namespace != null && t.Namespace.StartsWith("System", StringComparison.Ordinal)))
-            {
-                return false;
-            }
-            if (typeof(Events.UnityEventBase).IsAssignableFrom(t) || typeof(System.Collections.IEnumerable).IsAssignableFrom(t))
-            {
-                return false; // runtime listeners and other collections are not scene data
-            }
-            if (t.IsDefined(typeof(SerializableAttribute), false) || (t.IsValueType && t.Assembly == typeof(SerializationRules).Assembly))
-            {
-                return t.Namespace == null || !t.Namespace.StartsWith("System", StringComparison.Ordinal);
-            }
-            return false;
+            bool system = t.Namespace != null && t.Namespace.StartsWith("System", StringComparison.Ordinal);
+            // runtime listeners and other collections are not scene data
+            return !t.IsAbstract && !system && !typeof(Events.UnityEventBase).IsAssignableFrom(t) && !typeof(IEnumerable).IsAssignableFrom(t)
+                && (t.IsDefined(typeof(SerializableAttribute), false) || t.IsValueType && t.Assembly == typeof(SerializationRules).Assembly);
         }
 
-        /// <summary>Element type of a one-dimensional array or a List&lt;T&gt;, else null.</summary>
+        // Element type of a one-dimensional array or a List<T>, else null.
         public static Type ElementType(Type t)
         {
             if (t.IsArray)
             {
                 return t.GetArrayRank() == 1 ? t.GetElementType() : null;
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                return t.GetGenericArguments()[0];
-            }
-            return null;
-        }
-
-        private static bool IsStopType(Type t)
-        {
-            return t == typeof(object) || t == typeof(ValueType) || t == typeof(Object) || t == typeof(Component)
-                || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(ScriptableObject);
+            return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
         }
     }
 }

@@ -4,22 +4,16 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    /// <summary>A parameterless callback.</summary>
     public delegate void UnityAction();
 
-    /// <summary>A one-argument callback.</summary>
     public delegate void UnityAction<T0>(T0 arg0);
 
-    /// <summary>Base of the events; holds the runtime listeners.</summary>
+    // Invoke calls the listeners registered when the call starts, in order.
     public abstract class UnityEventBase
     {
-        internal readonly List<Delegate> listeners = new List<Delegate>();
+        protected readonly List<Delegate> listeners = new List<Delegate>();
 
-        /// <summary>Removes every runtime listener.</summary>
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
+        public void RemoveAllListeners() => listeners.Clear();
 
         protected void Add(Delegate call)
         {
@@ -28,67 +22,19 @@ namespace UnityEngine.Events
                 listeners.Add(call);
             }
         }
-
-        protected void Remove(Delegate call)
-        {
-            int i = listeners.LastIndexOf(call);
-            if (i >= 0)
-            {
-                listeners.RemoveAt(i);
-            }
-        }
-
-        protected Delegate[] Snapshot()
-        {
-            return listeners.ToArray();
-        }
     }
 
-    /// <summary>A parameterless event.</summary>
-    [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call)
-        {
-            Add(call);
-        }
+        public void AddListener(UnityAction call) => Add(call);
 
-        public void RemoveListener(UnityAction call)
-        {
-            Remove(call);
-        }
-
-        /// <summary>Calls every listener registered when the call starts, in order.</summary>
-        public void Invoke()
-        {
-            foreach (Delegate d in Snapshot())
-            {
-                ((UnityAction)d)();
-            }
-        }
+        public void Invoke() => Array.ForEach(listeners.ToArray(), call => ((UnityAction)call)());
     }
 
-    /// <summary>A one-argument event.</summary>
-    [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call)
-        {
-            Add(call);
-        }
+        public void AddListener(UnityAction<T0> call) => Add(call);
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            Remove(call);
-        }
-
-        /// <summary>Calls every listener registered when the call starts, in order.</summary>
-        public void Invoke(T0 arg0)
-        {
-            foreach (Delegate d in Snapshot())
-            {
-                ((UnityAction<T0>)d)(arg0);
-            }
-        }
+        public void Invoke(T0 arg0) => Array.ForEach(listeners.ToArray(), call => ((UnityAction<T0>)call)(arg0));
     }
 }
