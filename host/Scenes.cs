@@ -48,7 +48,9 @@ public static class Scenes
         {
             var fx = new GameObject(name);
             var particles = fx.AddComponent<ParticleSystem>();
-            // TODO stopAction: Disable, so that a played effect turns its object off after main.duration
+            // a played effect turns its object off, so the pool reuses it
+            var main = particles.main;
+            main.stopAction = ParticleSystemStopAction.Disable;
             fx.AddComponent<ParticleColor>().particles = new[] { particles };
             Engine.RegisterPrefab(fx);
         }
