@@ -21,80 +21,69 @@ namespace TanksMP
             _music = gameObject.AddComponent<AudioSource>();
         }
 
-        /// <summary>
-        /// A sound heard the same everywhere (UI, announcements).
-        /// </summary>
         public static void Play2D(AudioClip clip, float volume = 1f)
         {
-            if (instance == null)
+            AudioSource source = GetSource(clip, volume);
+            if (source != null)
             {
-                return;
+                source.Play();
             }
-
-            AudioSource source = instance.GetFreeSource();
-            source.pitch = 1f;
-            source.clip = clip;
-            source.volume = volume;
-            source.Play();
         }
 
         /// <summary>
-        /// A sound at a place in the world; the pitch varies randomly by up to pitchRange.
+        /// The pitch varies randomly by up to pitchRange.
         /// </summary>
         public static void Play3D(AudioClip clip, Vector3 position, float pitchRange, float volume)
         {
-            if (instance == null)
+            AudioSource source = GetSource(clip, volume);
+            if (source != null)
             {
-                return;
+                source.transform.position = position;
+                source.pitch = 1f + Random.Range(-pitchRange, pitchRange);
+                source.Play();
             }
-
-            AudioSource source = instance.GetFreeSource();
-            source.transform.position = position;
-            source.pitch = 1f + Random.Range(-pitchRange, pitchRange);
-            source.clip = clip;
-            source.volume = volume;
-            source.Play();
         }
 
         public static void PlayMusic(AudioClip clip, float volume, bool loop)
         {
-            if (instance == null)
+            if (instance != null)
             {
-                return;
+                instance._music.clip = clip;
+                instance._music.volume = volume;
+                instance._music.loop = loop;
+                instance._music.Play();
             }
-
-            instance._music.clip = clip;
-            instance._music.volume = volume;
-            instance._music.loop = loop;
-            instance._music.Play();
         }
 
         public static void StopMusic()
         {
-            if (instance == null)
+            if (instance != null)
             {
-                return;
+                instance._music.Stop();
             }
-
-            instance._music.Stop();
         }
 
-        // A source that is not playing, on a child of its own so it can be placed in the world.
-        AudioSource GetFreeSource()
+        // a source that is not playing, on a child of its own so it can be placed in the world
+        static AudioSource GetSource(AudioClip clip, float volume)
         {
-            foreach (AudioSource source in _sources)
+            if (instance == null)
             {
-                if (!source.isPlaying)
-                {
-                    return source;
-                }
+                return null;
             }
 
-            GameObject child = new GameObject("Sound");
-            child.transform.SetParent(transform, false);
-            AudioSource newSource = child.AddComponent<AudioSource>();
-            _sources.Add(newSource);
-            return newSource;
+            AudioSource source = instance._sources.Find(s => !s.isPlaying);
+            if (source == null)
+            {
+                GameObject child = new GameObject("Sound");
+                child.transform.SetParent(instance.transform, false);
+                source = child.AddComponent<AudioSource>();
+                instance._sources.Add(source);
+            }
+
+            source.pitch = 1f;
+            source.clip = clip;
+            source.volume = volume;
+            return source;
         }
     }
 }

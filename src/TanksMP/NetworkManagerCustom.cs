@@ -6,8 +6,7 @@ using UnityEngine.SceneManagement;
 namespace TanksMP
 {
     /// <summary>
-    /// Starts a match: opens the room, loads the map and, once the map is there, spawns the local
-    /// player's selected tank. Lives in the Menu scene and persists.
+    /// Starts a match: opens the room, loads the map and spawns the local player's tank there.
     /// </summary>
     public class NetworkManagerCustom : MonoBehaviour
     {
@@ -30,9 +29,7 @@ namespace TanksMP
             return instance;
         }
 
-        /// <summary>
-        /// The menu's Play button: an offline match with bots.
-        /// </summary>
+        // the menu's Play button: an offline match with bots
         public void Play()
         {
             PlayerPrefs.SetInt("TM_networkMode", 2);
@@ -63,9 +60,7 @@ namespace TanksMP
             }
         }
 
-        /// <summary>
-        /// The selected tank at its level, on the least filled team, as BotSpawner does for bots.
-        /// </summary>
+        // the selected tank at its level, on the least filled team
         void SpawnLocalTank()
         {
             GameManager gameManager = GameManager.GetInstance();

@@ -18,7 +18,7 @@ namespace TanksMP
     public class Player : Photon.PunBehaviour
     {
         public TankType Type;
-        public GameObject bullet;           // bullet prefab, spawned from the pool
+        public GameObject bullet;
         public float ShotOffset = 1.5f;     // bullets start this far in front of the tank
         public float TurnSpeed = 120f;      // degrees per second
         public float NitroMultiplier = 1.5f;
@@ -46,8 +46,6 @@ namespace TanksMP
         void Awake()
         {
             Display = GetComponent<PlayerDisplay>();
-
-            // Only the human's tank is instantiated with data: its level and a flag.
             object[] data = photonView.instantiationData;
             if (data != null)
             {
@@ -97,18 +95,15 @@ namespace TanksMP
                 return;
             }
 
-            if (_isHuman)
+            if (_isHuman && photonView.isMine)
             {
-                if (photonView.isMine)
+                Drive(Input.GetAxis("Horizontal"), Input.GetAxis("Vertical"));
+                if (Input.GetButton("Fire1"))
                 {
-                    Drive(Input.GetAxis("Horizontal"), Input.GetAxis("Vertical"));
-                    if (Input.GetButton("Fire1"))
-                    {
-                        Shoot();
-                    }
+                    Shoot();
                 }
             }
-            else if (PhotonNetwork.isMasterClient && !GameManager.GetInstance().GameOver)
+            else if (!_isHuman && PhotonNetwork.isMasterClient && !GameManager.GetInstance().GameOver)
             {
                 UpdateBot();
             }
@@ -131,17 +126,8 @@ namespace TanksMP
 
         int CountBots()
         {
-            int count = 0;
-            foreach (Player player in FindObjectsOfType<Player>())
-            {
-                if (!player._isHuman)
-                {
-                    count++;
-                }
-            }
-            return count;
+            return Array.FindAll(FindObjectsOfType<Player>(), p => !p._isHuman).Length;
         }
-
 
         #region MOVING AND SHOOTING
         void Drive(float turn, float move)
@@ -157,10 +143,7 @@ namespace TanksMP
             transform.position = transform.position + transform.forward * (move * speed * Time.deltaTime);
         }
 
-        /// <summary>
-        /// Bot on the master: turns towards the nearest enemy, closes in to ShotDistance and fires
-        /// the main gun once it is aimed.
-        /// </summary>
+        // bot on the master: turns to the nearest enemy, closes in to ShotDistance, fires when aimed
         void UpdateBot()
         {
             Player target = null;
@@ -186,10 +169,9 @@ namespace TanksMP
                 return;
             }
 
-            // Signed angle from our heading to the target, in -180..180.
+            // signed angle from our heading to the target, in -180..180; full turn until AimAngle
             float targetYaw = Quaternion.LookRotation(target.transform.position - transform.position).eulerAngles.y;
             float angle = (targetYaw - transform.rotation.eulerAngles.y + 540f) % 360f - 180f;
-            // Full turn while far off, easing in over the last AimAngle degrees.
             float turn = Math.Max(-1f, Math.Min(1f, angle / AimAngle));
 
             Drive(turn, distance > _definition.ShotDistance ? 1f : 0f);
@@ -200,9 +182,6 @@ namespace TanksMP
             }
         }
 
-        /// <summary>
-        /// Fires the selected weapon, no faster than the tank's shot delay.
-        /// </summary>
         void Shoot()
         {
             if (Time.time < _nextShotTime)
@@ -210,22 +189,22 @@ namespace TanksMP
                 return;
             }
 
-            if (_weapon == WeaponType.Main)
-            {
-                _nextShotTime = Time.time + _definition.GetShotDelayForLevel(CurrentLevel);
-                photonView.RPC("RpcShoot", PhotonTargets.All, transform.position + transform.forward * ShotOffset, transform.rotation);
-                return;
-            }
-
-            // A booster shot needs a booster in stock and no refill running.
-            if (IsRefilling(_weapon) || !ProgressManager.Instance.UseBooster(_weapon))
+            // a booster shot needs a booster in stock and no refill running
+            bool main = _weapon == WeaponType.Main;
+            if (!main && (IsRefilling(_weapon) || !ProgressManager.Instance.UseBooster(_weapon)))
             {
                 return;
             }
 
             _nextShotTime = Time.time + _definition.GetShotDelayForLevel(CurrentLevel);
-            BoosterDefinition booster = Singleton<BoostersLibrary>.Instance.GetDefinitionByType(_weapon);
-            int level = ProgressManager.Instance.GetBoosterLevel(_weapon);
+            if (main)
+            {
+                photonView.RPC("RpcShoot", PhotonTargets.All, transform.position + transform.forward * ShotOffset, transform.rotation);
+                return;
+            }
+
+            int level;
+            BoosterDefinition booster = GetBooster(_weapon, out level);
             Vector3 impact = transform.position + transform.forward * _definition.ShotDistance;
             photonView.RPC("RpcBoosterShot", PhotonTargets.All, impact, (int)booster.GetDamageForLevel(level), booster.GetExplosionRadiusForLevel(level), (byte)_weapon);
 
@@ -234,14 +213,13 @@ namespace TanksMP
 
         bool IsRefilling(WeaponType type)
         {
-            foreach (UiWeapon weapon in GameManager.GetInstance().ui.Weapons.Weapons)
-            {
-                if (weapon.Type == type && weapon.IsRefilling())
-                {
-                    return true;
-                }
-            }
-            return false;
+            return Array.Exists(GameManager.GetInstance().ui.Weapons.Weapons, w => w.Type == type && w.IsRefilling());
+        }
+
+        static BoosterDefinition GetBooster(WeaponType type, out int level)
+        {
+            level = ProgressManager.Instance.GetBoosterLevel(type);
+            return Singleton<BoostersLibrary>.Instance.GetDefinitionByType(type);
         }
 
         [PunRPC]
@@ -250,10 +228,7 @@ namespace TanksMP
             PoolManager.Spawn(bullet, position, rotation).GetComponent<Bullet>().Init(this);
         }
 
-        /// <summary>
-        /// Rocket or mortar hit: every client shows the explosion, the master damages the enemies
-        /// within the radius.
-        /// </summary>
+        // rocket or mortar hit: every client shows the explosion, the master damages the enemies
         [PunRPC]
         void RpcBoosterShot(Vector3 impact, int damage, float radius, byte type)
         {
@@ -277,9 +252,7 @@ namespace TanksMP
             }
         }
 
-        /// <summary>
-        /// Weapon slot chosen on the HUD: first aid heals at once, any other becomes the weapon.
-        /// </summary>
+        // HUD weapon slot: first aid heals at once, any other becomes the weapon
         void OnChangeWeapon(WeaponType type)
         {
             if (type != WeaponType.FirstAid)
@@ -290,8 +263,8 @@ namespace TanksMP
 
             if (ProgressManager.Instance.UseBooster(WeaponType.FirstAid))
             {
-                BoosterDefinition firstAid = Singleton<BoostersLibrary>.Instance.GetDefinitionByType(WeaponType.FirstAid);
-                int level = ProgressManager.Instance.GetBoosterLevel(WeaponType.FirstAid);
+                int level;
+                BoosterDefinition firstAid = GetBooster(WeaponType.FirstAid, out level);
                 photonView.RPC("RpcHeal", PhotonTargets.MasterClient, (int)firstAid.GetDamageForLevel(level));
             }
         }
@@ -308,7 +281,6 @@ namespace TanksMP
             _health = health;
         }
         #endregion
-
 
         #region NITRO
         public void ActivateNitro()
@@ -328,11 +300,10 @@ namespace TanksMP
         }
         #endregion
 
-
         #region DAMAGE, DEATH AND RESPAWN
         /// <summary>
-        /// Master only. The shield takes the damage first; at 0 health the tank dies on every
-        /// client, the killer (attacker, null for scenery) scores and the match may end.
+        /// Master only. The shield takes the damage first; at 0 health the tank dies and the killer
+        /// (attacker, null for scenery) scores.
         /// </summary>
         public void TakeDamage(GameObject attacker, int damage)
         {
@@ -397,14 +368,7 @@ namespace TanksMP
         void RpcDie(int killerViewId)
         {
             GameManager gameManager = GameManager.GetInstance();
-            Player killer = null;
-            foreach (Player player in FindObjectsOfType<Player>())
-            {
-                if (player.GetView().viewID == killerViewId)
-                {
-                    killer = player;
-                }
-            }
+            Player killer = Array.FindLast(FindObjectsOfType<Player>(), p => p.GetView().viewID == killerViewId);
             killedBy = killer != null ? killer.gameObject : null;
 
             _health = 0;
@@ -431,7 +395,7 @@ namespace TanksMP
                 StartCoroutine(RespawnBot(gameManager.respawnTime));
             }
 
-            // Last, because an ad shown here may respawn the tank at once.
+            // last: an ad shown here may respawn the tank at once
             if (this == gameManager.localPlayer)
             {
                 gameManager.ui.Weapons.SetViewForState(PlayerState.WaitForRespawn);
@@ -446,8 +410,7 @@ namespace TanksMP
         }
 
         /// <summary>
-        /// Full health at a spawn point of the team, on every client. Nothing once the match is
-        /// over (an ad may still answer then).
+        /// Nothing once the match is over (an ad may still answer then).
         /// </summary>
         public void CmdRespawn()
         {
@@ -482,13 +445,17 @@ namespace TanksMP
             {
                 tankRenderer.enabled = visible;
             }
+            EnableColliders(visible);
+        }
+
+        void EnableColliders(bool enable)
+        {
             foreach (Collider tankCollider in GetComponentsInChildren<Collider>())
             {
-                tankCollider.enabled = visible;
+                tankCollider.enabled = enable;
             }
         }
         #endregion
-
 
         #region GAME OVER
         // master: the match time ran out
@@ -500,9 +467,7 @@ namespace TanksMP
             }
         }
 
-        /// <summary>
-        /// DisplayGameOver works out the winner from the score itself.
-        /// </summary>
+        // DisplayGameOver works out the winner from the score itself
         [PunRPC]
         void RpcGameOver(int teamIndex)
         {
@@ -512,10 +477,8 @@ namespace TanksMP
         }
         #endregion
 
-
         /// <summary>
-        /// Makes this an unmoving model for the garage: no input, network or physics, on the
-        /// preview camera's layer.
+        /// Makes this an unmoving model for the garage, on the preview camera's layer.
         /// </summary>
         public void PrepareForPreview()
         {
@@ -525,10 +488,7 @@ namespace TanksMP
             {
                 body.isKinematic = true;
             }
-            foreach (Collider tankCollider in GetComponentsInChildren<Collider>())
-            {
-                tankCollider.enabled = false;
-            }
+            EnableColliders(false);
             gameObject.SetLayerRecursively(TankPreview.Instance.gameObject.layer);
         }
     }

@@ -3,9 +3,9 @@ using ExitGames.Client.Photon;
 namespace TanksMP
 {
     /// <summary>
-    /// Team, name, shield, kills and deaths of tanks and players. They live in the room's custom
-    /// properties, keyed by view id ("t1001") or by player id ("pt1"), so every client reads the same
-    /// values, bots have their own, and a change raises OnPhotonCustomRoomPropertiesChanged.
+    /// Team, name, shield, kills and deaths of tanks and players, kept in the room's properties by
+    /// view id ("t1001") or player id ("pt1"): every client reads the same, bots have their own.
+    /// Values are 0 (or "") until set.
     /// </summary>
     public static class PlayerExtensions
     {
@@ -16,9 +16,6 @@ namespace TanksMP
         public const string deaths = "d";
         public const string player = "p";
 
-        /// <summary>
-        /// Team index of the tank; 0 until one is set.
-        /// </summary>
         public static int GetTeamNew(this PhotonView view)
         {
             return GetInt(team + view.viewID);
@@ -50,9 +47,7 @@ namespace TanksMP
             Set(shield + view.viewID, value);
         }
 
-        /// <summary>
-        /// Kills of a bot (human tanks count on their PhotonPlayer).
-        /// </summary>
+        // kills of a bot (human tanks count on their PhotonPlayer)
         public static void AddKill(this PhotonView view)
         {
             Add(kills + view.viewID);
@@ -63,9 +58,6 @@ namespace TanksMP
             Add(deaths + view.viewID);
         }
 
-        /// <summary>
-        /// Team index of the player; 0 until one is set, so it is always a valid index.
-        /// </summary>
         public static int GetTeamNew(this PhotonPlayer photonPlayer)
         {
             return GetInt(player + team + photonPlayer.ID);
@@ -96,7 +88,7 @@ namespace TanksMP
             Add(player + deaths + photonPlayer.ID);
         }
 
-        // Outside a room (after the disconnect at game over) nothing is stored.
+        // nothing outside a room (after the disconnect at game over)
         static object Get(string key)
         {
             return PhotonNetwork.room == null ? null : PhotonNetwork.room.CustomProperties[key];

@@ -5,8 +5,8 @@ using UnityEngine;
 namespace TanksMP
 {
     /// <summary>
-    /// Reuses instances of often spawned prefabs (bullets, effects, power-ups). The manager
-    /// persists; the instances are scene objects and die with their scene.
+    /// Reuses instances of often spawned prefabs. The manager persists; the instances die with
+    /// their scene.
     /// </summary>
     public class PoolManager : MonoBehaviour
     {
@@ -14,8 +14,7 @@ namespace TanksMP
 
         private Dictionary<GameObject, List<GameObject>> _pools = new Dictionary<GameObject, List<GameObject>>();
 
-        // Counts the spawns of each instance, so a despawn delayed from an earlier life does not
-        // hit it again after it was reused.
+        // spawns of each instance, so a despawn delayed from an earlier life leaves it alone
         private Dictionary<GameObject, int> _spawnCounts = new Dictionary<GameObject, int>();
 
         void Awake()
@@ -37,25 +36,13 @@ namespace TanksMP
             }
 
             // instances destroyed with their scene leave the pool
-            foreach (GameObject item in pool)
+            foreach (GameObject item in pool.FindAll(o => o == null))
             {
-                if (item == null)
-                {
-                    instance._spawnCounts.Remove(item);
-                }
+                instance._spawnCounts.Remove(item);
             }
-            pool.RemoveAll(item => item == null);
+            pool.RemoveAll(o => o == null);
 
-            GameObject obj = null;
-            foreach (GameObject item in pool)
-            {
-                if (!item.activeSelf)
-                {
-                    obj = item;
-                    break;
-                }
-            }
-
+            GameObject obj = pool.Find(o => !o.activeSelf);
             if (obj == null)
             {
                 obj = Instantiate(prefab, position, rotation);
@@ -73,8 +60,7 @@ namespace TanksMP
         }
 
         /// <summary>
-        /// After the delay sends OnDespawn and deactivates the instance; an instance that is
-        /// inactive by then is left alone.
+        /// After the delay sends OnDespawn and deactivates the instance, unless it is inactive by then.
         /// </summary>
         public static void Despawn(GameObject obj, float delay)
         {
@@ -109,13 +95,11 @@ namespace TanksMP
 
         static void DespawnNow(GameObject obj)
         {
-            if (obj == null || !obj.activeSelf)
+            if (obj != null && obj.activeSelf)
             {
-                return;
+                obj.SendMessage("OnDespawn");
+                obj.SetActive(false);
             }
-
-            obj.SendMessage("OnDespawn");
-            obj.SetActive(false);
         }
     }
 }

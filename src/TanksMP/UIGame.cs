@@ -42,13 +42,7 @@ namespace TanksMP
             ScoreButton.onClick.AddListener(ScoreDialog.Show);
 
             UpdateMatchInfo();
-
-            // hint of the tutorial step the player is on
-            TutorialManager tutorial = Singleton<TutorialManager>.Instance;
-            if (!tutorial.IsComplete())
-            {
-                HudText.Show(tutorial.CurrentStep.Text, HudTextColor.Yellow);
-            }
+            ShowTutorialHint();
         }
 
         void OnPhotonCustomRoomPropertiesChanged(Hashtable propertiesThatChanged)
@@ -64,8 +58,7 @@ namespace TanksMP
             int[] score = PhotonNetwork.room.GetScore();
             for (int i = 0; i < teams.Length; i++)
             {
-                Text scoreText = teams[i].Type == TeamType.Blue ? BlueScoreText : RedScoreText;
-                scoreText.text = score[i].ToString();
+                (teams[i].Type == TeamType.Blue ? BlueScoreText : RedScoreText).text = score[i].ToString();
             }
         }
 
@@ -82,13 +75,12 @@ namespace TanksMP
 
         public void SetSpawnDelay(float secondsLeft)
         {
-            // the countdown of a death just before the end goes on under the game over text
-            if (GameManager.GetInstance().GameOver)
+            // no death countdown under the game over text
+            if (!GameManager.GetInstance().GameOver)
             {
-                return;
+                DeathScreen.SetActive(true);
+                SpawnDelayText.text = ((int)Math.Ceiling(secondsLeft)).ToString();
             }
-            DeathScreen.SetActive(true);
-            SpawnDelayText.text = ((int)Math.Ceiling(secondsLeft)).ToString();
         }
 
         public void DisableDeath()
@@ -108,7 +100,7 @@ namespace TanksMP
         }
 
         /// <summary>
-        /// The end dialogs; runs right before the disconnect, while the room can still be read.
+        /// The end dialogs; runs before the disconnect, while the room can still be read.
         /// </summary>
         public void ShowShareDialog(int winTeamIndex)
         {
@@ -125,47 +117,45 @@ namespace TanksMP
         public void CompleteTutorialStep(TutorialStepType step)
         {
             TutorialManager tutorial = Singleton<TutorialManager>.Instance;
-            if (tutorial.IsComplete())
+            if (!tutorial.IsComplete() && tutorial.CompleteStep(step))
             {
-                return;
+                ShowTutorialHint();
             }
+        }
 
-            if (tutorial.CompleteStep(step) && !tutorial.IsComplete())
+        void ShowTutorialHint()
+        {
+            TutorialManager tutorial = Singleton<TutorialManager>.Instance;
+            if (!tutorial.IsComplete())
             {
                 HudText.Show(tutorial.CurrentStep.Text, HudTextColor.Yellow);
             }
         }
 
-        /// <summary>
-        /// Buys a pack of the booster as the shop does, or says what is missing.
-        /// </summary>
+        // a pack as the shop sells it (the main gun has none)
         void BuyBooster(WeaponType type)
         {
             BoosterDefinition definition = Singleton<BoostersLibrary>.Instance.GetDefinitionByType(type);
-            // the main gun is not sold
             if (definition == null)
             {
                 return;
             }
-            ProgressManager progressManager = Singleton<ProgressManager>.Instance;
-            PriceCurrency currency = definition.Reward.Price.Currency;
-            int cost = definition.Reward.Price.Cost;
 
-            if (progressManager.CanPurchase(currency, cost))
+            ProgressManager progress = Singleton<ProgressManager>.Instance;
+            Price price = definition.Reward.Price;
+            if (progress.CanPurchase(price))
             {
-                progressManager.RemoveCurrency(currency, cost);
-                progressManager.AddBooster(definition.Reward.Type, definition.Reward.GetAmount());
-                progressManager.SaveData();
+                progress.RemoveCurrency(price);
+                progress.AddBooster(definition.Reward.Type, definition.Reward.GetAmount());
+                progress.SaveData();
             }
             else
             {
-                HudText.Show("Not enough " + Singleton<CurrencyLibrary>.Instance.GetName(currency), HudTextColor.Red);
+                HudText.Show("Not enough " + Singleton<CurrencyLibrary>.Instance.GetName(price.Currency), HudTextColor.Red);
             }
         }
 
-        /// <summary>
-        /// Back to the main menu (the game over dialog's exit).
-        /// </summary>
+        // the game over dialog's exit
         public void Exit()
         {
             PhotonNetwork.Disconnect();

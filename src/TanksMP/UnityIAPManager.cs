@@ -4,7 +4,7 @@ using UnityEngine;
 namespace TanksMP
 {
     /// <summary>
-    /// Tank products (IAPProduct) bought and restored through the IAPManager's store.
+    /// Tank products (IAPProduct), sold by the IAPManager's store.
     /// </summary>
     public static class UnityIAPManager
     {
@@ -27,8 +27,7 @@ namespace TanksMP
         }
 
         /// <summary>
-        /// Called by the store for a paid or restored product: writes the ownership key that
-        /// IAPProduct.Awake reads and marks the scene's products with that id.
+        /// A paid or restored product: writes the ownership key that IAPProduct.Awake reads.
         /// </summary>
         public static void Purchased(string productId)
         {

@@ -1,8 +1,6 @@
 namespace TanksMP
 {
-    /// <summary>
-    /// The tank's weapons: the default gun (Main, also called Standard) and the boosters.
-    /// </summary>
+    // the default gun (Main, also called Standard) and the boosters
     public enum WeaponType
     {
         Main = 0,

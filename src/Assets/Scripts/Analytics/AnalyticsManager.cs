@@ -3,9 +3,6 @@ using UnityAnalytics = UnityEngine.Analytics.Analytics;
 
 namespace Assets.Scripts.Analytics
 {
-    /// <summary>
-    /// Named game events with their values, sent to the analytics service.
-    /// </summary>
     public static class AnalyticsManager
     {
         public static void FullEnergy(int price)

@@ -5,10 +5,7 @@ using UnityEngine;
 
 namespace Assets.Scripts.Data
 {
-    /// <summary>
-    /// Rewards given at the end of a match: gold for taking part or winning and for kills, plus
-    /// experience.
-    /// </summary>
+    // rewards given at the end of a match
     public class BattleRewardLibrary : PersistentSingleton<BattleRewardLibrary>
     {
         [SerializeField]
@@ -26,11 +23,8 @@ namespace Assets.Scripts.Data
         [SerializeField]
         private CurrencyReward TripleKillReward;
 
-        /// <summary>
-        /// Its Amount is the base experience of a match.
-        /// </summary>
         [SerializeField]
-        private ExperienceReward ExperienceReward;
+        private ExperienceReward ExperienceReward;      // its Amount is the base experience of a match
 
         private ExperienceReward _baseOf;
         private int _baseExperience;
@@ -61,8 +55,8 @@ namespace Assets.Scripts.Data
         }
 
         /// <summary>
-        /// The experience reward with its base amount: GameOverDialog writes the match total onto
-        /// it, so the base is kept here and put back on every call.
+        /// The experience reward with its base amount put back: GameOverDialog writes the match
+        /// total onto it.
         /// </summary>
         public IReward GetExpercienceReward()
         {

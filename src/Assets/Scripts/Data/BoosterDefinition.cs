@@ -4,21 +4,13 @@ using UnityEngine;
 
 namespace Assets.Scripts.Data
 {
-    /// <summary>
-    /// A booster weapon: its look, its shop reward (which also names its WeaponType) and its levels.
-    /// </summary>
     [Serializable]
     public class BoosterDefinition
     {
         public string Name;
         public Sprite Icon;
         public Color IconColor;
-
-        /// <summary>
-        /// Shop pack of this booster; Reward.Type is the booster's key.
-        /// </summary>
-        public BoosterReward Reward;
-
+        public BoosterReward Reward;    // the shop pack; Reward.Type is the booster's key
         public BoosterLevelDefinition[] Levels;
 
         public float GetDamageForLevel(int level)

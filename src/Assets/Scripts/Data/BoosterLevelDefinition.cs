@@ -9,26 +9,10 @@ namespace Assets.Scripts.Data
     [Serializable]
     public class BoosterLevelDefinition
     {
-        /// <summary>
-        /// Price of upgrading to this level.
-        /// </summary>
-        public Price UpgradePrice;
-
-        /// <summary>
-        /// Seconds the upgrade takes; 0 or less applies it at once.
-        /// </summary>
-        public float UpgradeTime;
-
-        /// <summary>
-        /// Damage dealt, or health restored for first aid.
-        /// </summary>
-        public float Damage;
-
-        /// <summary>
-        /// Cooldown in seconds after use.
-        /// </summary>
-        public float RefillTime;
-
+        public Price UpgradePrice;      // of upgrading to this level
+        public float UpgradeTime;       // seconds; 0 or less applies the level at once
+        public float Damage;            // health restored for first aid
+        public float RefillTime;        // seconds of cooldown after use
         public float ExplosionRadius;
     }
 }

@@ -5,9 +5,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Data
 {
-    /// <summary>
-    /// Library of all booster definitions.
-    /// </summary>
     public class BoostersLibrary : PersistentSingleton<BoostersLibrary>
     {
         [SerializeField]
@@ -23,15 +20,7 @@ namespace Assets.Scripts.Data
         /// </summary>
         public BoosterDefinition GetDefinitionByType(WeaponType type)
         {
-            for (int i = 0; i < _definitions.Count; i++)
-            {
-                if (_definitions[i].Reward.Type == type)
-                {
-                    return _definitions[i];
-                }
-            }
-
-            return null;
+            return _definitions.Find(d => d.Reward.Type == type);
         }
     }
 }

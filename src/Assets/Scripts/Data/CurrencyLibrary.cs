@@ -44,20 +44,7 @@ namespace Assets.Scripts.Data
 
         private CurrencyDefinition Find(PriceCurrency currency)
         {
-            if (_currencies == null)
-            {
-                return null;
-            }
-
-            for (int i = 0; i < _currencies.Length; i++)
-            {
-                if (_currencies[i].Currency == currency)
-                {
-                    return _currencies[i];
-                }
-            }
-
-            return null;
+            return _currencies != null ? Array.Find(_currencies, c => c.Currency == currency) : null;
         }
     }
 
@@ -68,10 +55,6 @@ namespace Assets.Scripts.Data
         public string Name;
         public Sprite Icon;
         public bool CanByForCrystals;
-
-        /// <summary>
-        /// Units of this currency that one crystal buys.
-        /// </summary>
-        public int CrystalRate;
+        public int CrystalRate;     // units that one crystal buys
     }
 }

@@ -10,15 +10,7 @@ namespace Assets.Scripts.Data
     public class DecorationData
     {
         public bool Unlocked;
-
-        /// <summary>
-        /// One flag per colour variant; missing entries are locked.
-        /// </summary>
-        public List<bool> UnlockedColors = new List<bool>();
-
-        /// <summary>
-        /// Chosen colour variant; negative when none is stored.
-        /// </summary>
-        public int SelectedMaterial = -1;
+        public List<bool> UnlockedColors = new List<bool>();    // per colour variant; missing ones are locked
+        public int SelectedMaterial = -1;                       // negative when none is stored
     }
 }

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Data
 {
-    /// <summary>
-    /// Effect prefabs of one map theme.
-    /// </summary>
     [Serializable]
     public class EffectGroup
     {

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Data
 {
-    /// <summary>
-    /// A playable map: its theme, its scene and its music.
-    /// </summary>
     [Serializable]
     public class MapDetails
     {

@@ -1,8 +1,6 @@
 namespace Assets.Scripts.Data
 {
-    /// <summary>
-    /// Theme of a map; picks the effect group in ThemedLibrary.
-    /// </summary>
+    // theme of a map; picks the effect group in ThemedLibrary
     public enum MapType
     {
         Desert

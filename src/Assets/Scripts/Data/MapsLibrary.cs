@@ -1,11 +1,9 @@
+using System;
 using Assets.Scripts.Framework;
 using UnityEngine;
 
 namespace Assets.Scripts.Data
 {
-    /// <summary>
-    /// Library of maps; knows the map being played.
-    /// </summary>
     public class MapsLibrary : PersistentSingleton<MapsLibrary>
     {
         [SerializeField]
@@ -18,17 +16,12 @@ namespace Assets.Scripts.Data
         /// </summary>
         public void SetupCurrentMap(string sceneName)
         {
-            for (int i = 0; i < Maps.Length; i++)
+            CurrentMap = Array.Find(Maps, m => m.SceneName == sceneName);
+            if (CurrentMap == null)
             {
-                if (Maps[i].SceneName == sceneName)
-                {
-                    CurrentMap = Maps[i];
-                    return;
-                }
+                Debug.LogWarning("No map for scene " + sceneName + " in the maps library, using the first map.");
+                CurrentMap = Maps[0];
             }
-
-            Debug.LogWarning("No map for scene " + sceneName + " in the maps library, using the first map.");
-            CurrentMap = Maps[0];
         }
     }
 }

@@ -23,17 +23,9 @@ namespace Assets.Scripts.Data
         /// </summary>
         public PlayerLevelDefinition GetDefinition(int level)
         {
-            if (level >= _levels.Length)
-            {
-                level = _levels.Length - 1;
-            }
-
-            return _levels[Math.Max(level, 0)];
+            return _levels[Math.Max(Math.Min(level, _levels.Length - 1), 0)];
         }
 
-        /// <summary>
-        /// Total experience needed to reach the level; past the last level, the last level's value.
-        /// </summary>
         public int GetExperienceForLevel(int level)
         {
             return GetDefinition(level).Experience;
@@ -43,11 +35,7 @@ namespace Assets.Scripts.Data
     [Serializable]
     public class PlayerLevelDefinition
     {
-        /// <summary>
-        /// Total experience needed to reach this level.
-        /// </summary>
-        public int Experience;
-
+        public int Experience;      // total needed to reach this level
         public List<PlayerLevelReward> Rewrads;
     }
 

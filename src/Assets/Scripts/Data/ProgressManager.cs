@@ -2,51 +2,31 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Assets.Scripts.Framework;
+using CodeStage.AntiCheat.ObscuredTypes;
 using TanksMP;
 using UnityEngine;
 
 namespace Assets.Scripts.Data
 {
     /// <summary>
-    /// The player's progress: currencies, energy, tanks, colours, decorations, boosters, level, starter
-    /// pack and tutorial. Loaded from PlayerPrefs at Awake and saved on every change; timers run with
-    /// frame time and catch up on the time passed since the last save.
+    /// The player's progress, saved to PlayerPrefs on every change. Timers run with frame time and
+    /// catch up on the time passed since the last save.
     /// </summary>
     public class ProgressManager : PersistentSingleton<ProgressManager>
     {
         private const string SaveKey = "progress";
-
         private const int StartGold = 1000;
         private const int StartCrystals = 50;
         private const int EnergyMax = 10;
-
-        /// <summary>
-        /// Seconds for one unit of energy to come back.
-        /// </summary>
-        private const float EnergyRegenTime = 300f;
-
-        /// <summary>
-        /// Crystals per missing unit of a full energy refill.
-        /// </summary>
-        private const int CrystalsPerEnergy = 2;
-
-        /// <summary>
-        /// Seconds of a running upgrade that one crystal skips; a started minute costs a whole crystal.
-        /// </summary>
+        private const float EnergyRegenTime = 300f;     // seconds per unit of energy
+        private const int CrystalsPerEnergy = 2;        // per missing unit of a full refill
         private const float SpeedUpSecondsPerCrystal = 60f;
-
         private const float StarterPackDuration = 12 * 60 * 60;
 
-        /// <summary>
-        /// Argument: the new total.
-        /// </summary>
+        // arguments: the new total or level
         public event Action<int> OnGoldChanged;
         public event Action<int> OnCrystalsChanged;
         public event Action<WeaponType, int> OnBoostersChanged;
-
-        /// <summary>
-        /// Argument: the new level.
-        /// </summary>
         public event Action<int> OnChangeTankLevel;
         public event Action<int> OnChangeBoosterLevel;
         public event Action OnStarterPackBouth;
@@ -87,9 +67,6 @@ namespace Assets.Scripts.Data
             return _initialized;
         }
 
-        /// <summary>
-        /// Writes the progress, stamped with the current time, to PlayerPrefs.
-        /// </summary>
         public void SaveData()
         {
             if (_data == null)
@@ -102,9 +79,7 @@ namespace Assets.Scripts.Data
             PlayerPrefs.Save();
         }
 
-        /// <summary>
-        /// A new save needs the libraries awake first: ProgressData sizes its arrays from them.
-        /// </summary>
+        // a new save needs the libraries awake first: ProgressData sizes its arrays from them
         private void LoadData()
         {
             var fresh = new ProgressData();
@@ -136,7 +111,6 @@ namespace Assets.Scripts.Data
                 _data.EnergyCurrentLeftTime = EnergyRegenTime;
                 _data.StarterPackCurrentTime = StarterPackDuration;
                 _data.IsFirstRun = true;
-                _data.SelectedTank = 0;
                 UnlockTank(0);
                 SetDecorationUnlocked(0, true);
                 SetDecorationColourUnlocked(0, 0, true);
@@ -146,9 +120,7 @@ namespace Assets.Scripts.Data
             SaveData();
         }
 
-        /// <summary>
-        /// Extends a loaded save to the libraries' current sizes with the defaults of a new save.
-        /// </summary>
+        // extends a loaded save to the libraries' current sizes with the defaults of a new save
         private void Complete(ProgressData fresh)
         {
             _data.UnlockedTanks = Extend(_data.UnlockedTanks, fresh.UnlockedTanks);
@@ -191,9 +163,7 @@ namespace Assets.Scripts.Data
             return result;
         }
 
-        /// <summary>
-        /// Runs the timers for the time since LogOutTime (written in the current culture's format).
-        /// </summary>
+        // runs the timers for the time since LogOutTime (written in the current culture's format)
         private void CatchUp()
         {
             DateTime logOutTime;
@@ -205,9 +175,6 @@ namespace Assets.Scripts.Data
             _data.LogOutTime = DateTime.Now.ToString();
         }
 
-        /// <summary>
-        /// Energy regeneration, upgrade timers and the starter pack countdown.
-        /// </summary>
         private void Advance(float seconds)
         {
             if (_data == null || seconds <= 0)
@@ -229,32 +196,14 @@ namespace Assets.Scripts.Data
                 _data.EnergyCurrentLeftTime = energy < EnergyMax ? left : EnergyRegenTime;
             }
 
-            if (_data.UnlockedTanks != null)
+            foreach (var tank in _data.UnlockedTanks ?? new TankData[0])
             {
-                foreach (var tank in _data.UnlockedTanks)
-                {
-                    if (tank.UpgradeTimeLeft > 0)
-                    {
-                        tank.UpgradeTimeLeft -= seconds;
-                        if (tank.UpgradeTimeLeft <= 0)
-                        {
-                            ChangeTankLevel(tank, tank.Level + 1);
-                        }
-                    }
-                }
+                RunUpgrade(tank, seconds);
             }
 
             for (int i = 0; i < _data.Boosters.Count; i++)
             {
-                var booster = _data.Boosters[i];
-                if (booster.UpgradeTimeLeft > 0)
-                {
-                    booster.UpgradeTimeLeft -= seconds;
-                    if (booster.UpgradeTimeLeft <= 0)
-                    {
-                        ChangeBoosterLevel(booster, booster.Level + 1);
-                    }
-                }
+                RunUpgrade(_data.Boosters[i], seconds);
             }
 
             if (_data.StarterPackCurrentTime > 0)
@@ -262,8 +211,6 @@ namespace Assets.Scripts.Data
                 _data.StarterPackCurrentTime = Math.Max(0f, _data.StarterPackCurrentTime - seconds);
             }
         }
-
-        #region Currency
 
         public int GoldAmount
         {
@@ -275,40 +222,16 @@ namespace Assets.Scripts.Data
             get { return _data.Crystals; }
         }
 
-        /// <summary>
-        /// save: write the progress at once.
-        /// </summary>
         public void AddGold(int amount, bool save)
         {
-            _data.Gold = _data.Gold + amount;
-            if (OnGoldChanged != null)
-            {
-                OnGoldChanged(_data.Gold);
-            }
-
-            if (save)
-            {
-                SaveData();
-            }
+            Add(ref _data.Gold, amount, OnGoldChanged, save);
         }
 
         public void AddCrystals(int amount, bool save)
         {
-            _data.Crystals = _data.Crystals + amount;
-            if (OnCrystalsChanged != null)
-            {
-                OnCrystalsChanged(_data.Crystals);
-            }
-
-            if (save)
-            {
-                SaveData();
-            }
+            Add(ref _data.Crystals, amount, OnCrystalsChanged, save);
         }
 
-        /// <summary>
-        /// No balance check: the caller checks first.
-        /// </summary>
         public void RemoveCrystals(int amount, bool save)
         {
             AddCrystals(-amount, save);
@@ -335,14 +258,7 @@ namespace Assets.Scripts.Data
         /// </summary>
         public void RemoveCurrency(PriceCurrency currency, int amount)
         {
-            if (currency == PriceCurrency.Energy)
-            {
-                RemoveEnergy(amount);
-            }
-            else
-            {
-                AddCurrency(currency, -amount);
-            }
+            AddCurrency(currency, -amount);
         }
 
         public void RemoveCurrency(Price price)
@@ -387,12 +303,7 @@ namespace Assets.Scripts.Data
         public int? GetPriceInCrystals(PriceCurrency currency, int amount)
         {
             var library = Singleton<CurrencyLibrary>.Instance;
-            if (library == null || !library.CanByForCrystals(currency))
-            {
-                return null;
-            }
-
-            int rate = library.GetCrystalRate(currency);
+            int rate = library != null && library.CanByForCrystals(currency) ? library.GetCrystalRate(currency) : 0;
             if (rate <= 0)
             {
                 return null;
@@ -402,24 +313,31 @@ namespace Assets.Scripts.Data
         }
 
         /// <summary>
-        /// Spends GetPriceInCrystals(currency, amount) crystals and adds the amount; does nothing when
-        /// there is no price or too few crystals.
+        /// Buys the amount for GetPriceInCrystals crystals; nothing without a price or enough crystals.
         /// </summary>
         public void ConvertToCrystals(PriceCurrency currency, int amount)
         {
             int? price = GetPriceInCrystals(currency, amount);
-            if (!price.HasValue || price.Value > CrystalsAmount)
+            if (price.HasValue && price.Value <= CrystalsAmount)
             {
-                return;
+                RemoveCrystals(price.Value, false);
+                AddCurrency(currency, amount);
             }
-
-            RemoveCrystals(price.Value, false);
-            AddCurrency(currency, amount);
         }
 
-        #endregion
+        private void Add(ref ObscuredInt total, int amount, Action<int> changed, bool save)
+        {
+            total = total + amount;
+            if (changed != null)
+            {
+                changed(total);
+            }
 
-        #region Energy
+            if (save)
+            {
+                SaveData();
+            }
+        }
 
         public int MaxEnergy
         {
@@ -457,9 +375,6 @@ namespace Assets.Scripts.Data
             SetEnergy(EnergyMax);
         }
 
-        /// <summary>
-        /// Energy never goes above MaxEnergy.
-        /// </summary>
         public void AddEnergy(int amount)
         {
             SetEnergy(GetEnergy() + amount);
@@ -470,6 +385,7 @@ namespace Assets.Scripts.Data
             SetEnergy(GetEnergy() - amount);
         }
 
+        // within 0..MaxEnergy; reaching the maximum resets the regeneration timer
         private void SetEnergy(int energy)
         {
             _data.Energy = Math.Min(Math.Max(energy, 0), EnergyMax);
@@ -480,10 +396,6 @@ namespace Assets.Scripts.Data
 
             SaveData();
         }
-
-        #endregion
-
-        #region Player level
 
         public int GetPlayerLevel()
         {
@@ -496,16 +408,13 @@ namespace Assets.Scripts.Data
         }
 
         /// <summary>
-        /// True once the player has reached a level whose level-up dialog has not been shown.
+        /// True once a level is reached whose level-up dialog has not been shown.
         /// </summary>
         public bool PlayerLevelUpDialogIsDue()
         {
             return _data.LastShowDialogForLevelUp < _data.PlayerLevel;
         }
 
-        /// <summary>
-        /// Records that the level-up dialog has been shown for the current level.
-        /// </summary>
         public void SetPlayerLevelUpDIalogIsShowing()
         {
             _data.LastShowDialogForLevelUp = _data.PlayerLevel;
@@ -525,14 +434,7 @@ namespace Assets.Scripts.Data
                    && _data.Experience >= library.GetExperienceForLevel(_data.PlayerLevel + 1))
             {
                 _data.PlayerLevel = _data.PlayerLevel + 1;
-
-                var rewards = library.GetDefinition(_data.PlayerLevel).Rewrads;
-                if (rewards == null)
-                {
-                    continue;
-                }
-
-                foreach (var reward in rewards)
+                foreach (var reward in library.GetDefinition(_data.PlayerLevel).Rewrads ?? new List<PlayerLevelReward>())
                 {
                     if (reward.Currency == PriceCurrency.Energy)
                     {
@@ -547,10 +449,6 @@ namespace Assets.Scripts.Data
 
             SaveData();
         }
-
-        #endregion
-
-        #region Tanks
 
         public int SelectedTank
         {
@@ -592,7 +490,7 @@ namespace Assets.Scripts.Data
             var tank = GetTank(index);
             if (tank != null)
             {
-                ChangeTankLevel(tank, level);
+                ChangeLevel(tank, level);
             }
         }
 
@@ -601,11 +499,7 @@ namespace Assets.Scripts.Data
         /// </summary>
         public void LevelUpTank(int index)
         {
-            var tank = GetTank(index);
-            if (tank != null && tank.UpgradeTimeLeft > 0)
-            {
-                ChangeTankLevel(tank, tank.Level + 1);
-            }
+            RunUpgrade(GetTank(index), 0, true);
         }
 
         /// <summary>
@@ -613,53 +507,63 @@ namespace Assets.Scripts.Data
         /// </summary>
         public bool IsTankGrading()
         {
-            if (_data.UnlockedTanks != null)
-            {
-                foreach (var tank in _data.UnlockedTanks)
-                {
-                    if (tank.UpgradeTimeLeft > 0)
-                    {
-                        return true;
-                    }
-                }
-            }
-
-            return false;
+            return _data.UnlockedTanks != null && Array.Exists(_data.UnlockedTanks, IsGrading);
         }
 
-        /// <summary>
-        /// After the given seconds the tank gains a level; ignored while another upgrade runs.
-        /// </summary>
         public void StartUpgradeTank(int index, float seconds)
         {
             var tank = GetTank(index);
-            if (tank == null || IsTankGrading())
+            if (tank != null && !IsTankGrading())
             {
-                return;
+                StartUpgrade(tank, seconds);
             }
-
-            if (seconds <= 0)
-            {
-                ChangeTankLevel(tank, tank.Level + 1);
-                return;
-            }
-
-            tank.UpgradeTimeLeft = seconds;
-            SaveData();
         }
 
         public float GetTankTimeLeft(int index)
         {
-            var tank = GetTank(index);
-            return tank != null ? Math.Max(0f, tank.UpgradeTimeLeft) : 0f;
+            return TimeLeft(GetTank(index));
+        }
+
+        public int GetCostTankSpeedUp(int index)
+        {
+            return GetSpeedUpCost(GetTank(index));
+        }
+
+        public void SetBoosterLevel(WeaponType type, int level)
+        {
+            ChangeLevel(GetOrAddBooster(type), level);
         }
 
         /// <summary>
-        /// Crystals to finish this tank's upgrade now.
+        /// Finishes this booster's running upgrade now.
         /// </summary>
-        public int GetCostTankSpeedUp(int index)
+        public void BoosterLevelUp(WeaponType type)
         {
-            return GetSpeedUpCost(GetTankTimeLeft(index));
+            RunUpgrade(FindBooster(type), 0, true);
+        }
+
+        public bool IsBoosterGrading(WeaponType type)
+        {
+            return IsGrading(FindBooster(type));
+        }
+
+        public void StartUpgradeBooster(WeaponType type, float seconds)
+        {
+            var booster = GetOrAddBooster(type);
+            if (!IsGrading(booster))
+            {
+                StartUpgrade(booster, seconds);
+            }
+        }
+
+        public float GetBoosterTimeLeft(WeaponType type)
+        {
+            return TimeLeft(FindBooster(type));
+        }
+
+        public int GetCostBoosterSpeedUp(WeaponType type)
+        {
+            return GetSpeedUpCost(FindBooster(type));
         }
 
         private TankData GetTank(int index)
@@ -668,26 +572,56 @@ namespace Assets.Scripts.Data
             return tanks != null && index >= 0 && index < tanks.Length ? tanks[index] : null;
         }
 
-        private void ChangeTankLevel(TankData tank, int level)
+        private static bool IsGrading(UpgradeData item)
         {
-            tank.Level = level;
-            tank.UpgradeTimeLeft = 0;
-            if (OnChangeTankLevel != null)
+            return item != null && item.UpgradeTimeLeft > 0;
+        }
+
+        private static float TimeLeft(UpgradeData item)
+        {
+            return item != null ? Math.Max(0f, item.UpgradeTimeLeft) : 0f;
+        }
+
+        // a started minute costs a whole crystal
+        private static int GetSpeedUpCost(UpgradeData item)
+        {
+            return (int)Math.Ceiling(TimeLeft(item) / SpeedUpSecondsPerCrystal);
+        }
+
+        // no time (0 or less) gives the level at once
+        private void StartUpgrade(UpgradeData item, float seconds)
+        {
+            if (seconds <= 0)
             {
-                OnChangeTankLevel(level);
+                ChangeLevel(item, item.Level + 1);
+                return;
+            }
+
+            item.UpgradeTimeLeft = seconds;
+            SaveData();
+        }
+
+        // counts a running upgrade down (finish: ends it now); the level comes when it ends
+        private void RunUpgrade(UpgradeData item, float seconds, bool finish = false)
+        {
+            if (IsGrading(item) && (finish || (item.UpgradeTimeLeft -= seconds) <= 0))
+            {
+                ChangeLevel(item, item.Level + 1);
+            }
+        }
+
+        private void ChangeLevel(UpgradeData item, int level)
+        {
+            item.Level = level;
+            item.UpgradeTimeLeft = 0;
+            var changed = item is TankData ? OnChangeTankLevel : OnChangeBoosterLevel;
+            if (changed != null)
+            {
+                changed(level);
             }
 
             SaveData();
         }
-
-        private static int GetSpeedUpCost(float secondsLeft)
-        {
-            return (int)Math.Ceiling(secondsLeft / SpeedUpSecondsPerCrystal);
-        }
-
-        #endregion
-
-        #region Colours and decorations
 
         public int SelectedTankColor
         {
@@ -796,19 +730,12 @@ namespace Assets.Scripts.Data
             return decorations != null && index >= 0 && index < decorations.Length ? decorations[index] : null;
         }
 
-        #endregion
-
-        #region Boosters
-
         public int GetAmountBooster(WeaponType type)
         {
             var booster = FindBooster(type);
             return booster != null ? booster.Amount : 0;
         }
 
-        /// <summary>
-        /// Fires OnBoostersChanged with the new total.
-        /// </summary>
         public void AddBooster(WeaponType type, int amount)
         {
             var booster = GetOrAddBooster(type);
@@ -836,70 +763,7 @@ namespace Assets.Scripts.Data
             return booster != null ? booster.Level : 0;
         }
 
-        /// <summary>
-        /// Sets the level at once, ending any upgrade of this booster.
-        /// </summary>
-        public void SetBoosterLevel(WeaponType type, int level)
-        {
-            ChangeBoosterLevel(GetOrAddBooster(type), level);
-        }
-
-        /// <summary>
-        /// Finishes this booster's running upgrade now.
-        /// </summary>
-        public void BoosterLevelUp(WeaponType type)
-        {
-            var booster = FindBooster(type);
-            if (booster != null && booster.UpgradeTimeLeft > 0)
-            {
-                ChangeBoosterLevel(booster, booster.Level + 1);
-            }
-        }
-
-        public bool IsBoosterGrading(WeaponType type)
-        {
-            var booster = FindBooster(type);
-            return booster != null && booster.UpgradeTimeLeft > 0;
-        }
-
-        /// <summary>
-        /// After the given seconds the booster gains a level; ignored while its upgrade runs.
-        /// </summary>
-        public void StartUpgradeBooster(WeaponType type, float seconds)
-        {
-            var booster = GetOrAddBooster(type);
-            if (booster.UpgradeTimeLeft > 0)
-            {
-                return;
-            }
-
-            if (seconds <= 0)
-            {
-                ChangeBoosterLevel(booster, booster.Level + 1);
-                return;
-            }
-
-            booster.UpgradeTimeLeft = seconds;
-            SaveData();
-        }
-
-        public float GetBoosterTimeLeft(WeaponType type)
-        {
-            var booster = FindBooster(type);
-            return booster != null ? Math.Max(0f, booster.UpgradeTimeLeft) : 0f;
-        }
-
-        /// <summary>
-        /// Crystals to finish this booster's upgrade now.
-        /// </summary>
-        public int GetCostBoosterSpeedUp(WeaponType type)
-        {
-            return GetSpeedUpCost(GetBoosterTimeLeft(type));
-        }
-
-        /// <summary>
-        /// The first entry of the type (a save may hold several).
-        /// </summary>
+        // the first entry of the type (a save may hold several)
         private BoosterData FindBooster(WeaponType type)
         {
             return _data.Boosters.Find(b => b.Type == type);
@@ -928,25 +792,6 @@ namespace Assets.Scripts.Data
             SaveData();
         }
 
-        private void ChangeBoosterLevel(BoosterData booster, int level)
-        {
-            booster.Level = level;
-            booster.UpgradeTimeLeft = 0;
-            if (OnChangeBoosterLevel != null)
-            {
-                OnChangeBoosterLevel(level);
-            }
-
-            SaveData();
-        }
-
-        #endregion
-
-        #region Starter pack and tutorial
-
-        /// <summary>
-        /// Seconds left of the starter pack offer.
-        /// </summary>
         public float GetStarterPackTime()
         {
             return Math.Max(0f, _data.StarterPackCurrentTime);
@@ -978,7 +823,5 @@ namespace Assets.Scripts.Data
             _data.TutorialComplete = true;
             SaveData();
         }
-
-        #endregion
     }
 }

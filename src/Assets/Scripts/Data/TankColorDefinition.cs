@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Data
 {
-    /// <summary>
-    /// A body colour for tanks, bought once.
-    /// </summary>
     [Serializable]
     public class TankColorDefinition
     {

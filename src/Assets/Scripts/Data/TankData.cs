@@ -6,12 +6,19 @@ namespace Assets.Scripts.Data
     /// Saved state of one tank, at its library index.
     /// </summary>
     [Serializable]
-    public class TankData
+    public class TankData : UpgradeData
     {
         public bool Unlocked;
+    }
 
+    /// <summary>
+    /// Saved level of a tank or booster and its running upgrade.
+    /// </summary>
+    [Serializable]
+    public class UpgradeData
+    {
         /// <summary>
-        /// Zero-based index into the tank's Levels.
+        /// Zero-based index into the Levels of its definition.
         /// </summary>
         public int Level;
 

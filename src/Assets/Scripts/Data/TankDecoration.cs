@@ -3,22 +3,14 @@ using UnityEngine;
 
 namespace Assets.Scripts.Data
 {
-    /// <summary>
-    /// Decoration model on a tank's decoration point.
-    /// </summary>
     public class TankDecoration : MonoBehaviour
     {
-        /// <summary>
-        /// Seconds a detached decoration stays in the scene before it is destroyed.
-        /// </summary>
         [SerializeField]
-        protected float m_DetachedLifetime = 3f;
+        protected float m_DetachedLifetime = 3f;    // seconds until a detached decoration is destroyed
 
         private bool _detached;
 
-        /// <summary>
-        /// Puts the colour of the material on every renderer of the decoration.
-        /// </summary>
+        // only the material's colour is used
         public void SetMaterial(Material material)
         {
             MeshRenderer[] renderers = GetComponentsInChildren<MeshRenderer>();
@@ -29,8 +21,7 @@ namespace Assets.Scripts.Data
         }
 
         /// <summary>
-        /// Takes the decoration off the tank where it stands (tank death) and destroys it a little
-        /// later; a SpringDetachDecoration on it then destroys its detached parts too.
+        /// Tank death: leaves the decoration where it stands and destroys it a little later.
         /// </summary>
         public void Detach()
         {

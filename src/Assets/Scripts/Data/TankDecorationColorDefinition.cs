@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Data
 {
-    /// <summary>
-    /// A colour variant of a decoration, bought once per decoration.
-    /// </summary>
     [Serializable]
     public class TankDecorationColorDefinition
     {

@@ -15,10 +15,6 @@ namespace Assets.Scripts.Data
         public Sprite Preview;
         public TankDecoration DecorationPrefab;
         public Price Price;
-
-        /// <summary>
-        /// Colour variants; empty keeps the prefab material.
-        /// </summary>
-        public TankDecorationColorDefinition[] AvailableColors;
+        public TankDecorationColorDefinition[] AvailableColors;     // empty keeps the prefab material
     }
 }

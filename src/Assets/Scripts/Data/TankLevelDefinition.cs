@@ -11,20 +11,8 @@ namespace Assets.Scripts.Data
     {
         public int AdditionalHealth;
         public int AdditionalDamage;
-
-        /// <summary>
-        /// Seconds taken off ShotDelay; must stay below it.
-        /// </summary>
-        public float ReduceShotDelay;
-
-        /// <summary>
-        /// Price of upgrading to this level.
-        /// </summary>
-        public Price UpgradePrice;
-
-        /// <summary>
-        /// Seconds the upgrade takes; 0 or less applies it at once.
-        /// </summary>
-        public float UpgradeTime;
+        public float ReduceShotDelay;   // seconds taken off ShotDelay; must stay below it
+        public Price UpgradePrice;      // of upgrading to this level
+        public float UpgradeTime;       // seconds; 0 or less applies the level at once
     }
 }

@@ -18,9 +18,7 @@ namespace Assets.Scripts.IAP
         public List<IAPItemDefinition> IAPItems;
         public List<CurrencyItemDefinition> GoldItems;
 
-        /// <summary>
-        /// Tells the player about a failed purchase; searched in the scene when not set.
-        /// </summary>
+        // searched in the scene when not set
         [SerializeField]
         protected MessageDialog MessageDialog;
 
@@ -33,15 +31,10 @@ namespace Assets.Scripts.IAP
 
         public List<CurrencyItem> AvailableGoldItems { get; private set; } = new List<CurrencyItem>();
 
-        /// <summary>
-        /// Runs in Start so the data file and the scene's IAPProducts are in place.
-        /// </summary>
+        // in Start, so the data file and the scene's IAPProducts are in place
         private void Start()
         {
-            foreach (CurrencyItemDefinition definition in GoldItems)
-            {
-                AvailableGoldItems.Add(new CurrencyItem { Definition = definition });
-            }
+            AvailableGoldItems.AddRange(GoldItems.ConvertAll(d => new CurrencyItem { Definition = d }));
 
             var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
             foreach (IAPItemDefinition definition in IAPItems)
@@ -61,7 +54,7 @@ namespace Assets.Scripts.IAP
             _extensions = extensions;
             foreach (IAPItemDefinition definition in IAPItems)
             {
-                // Items the store cannot sell are not listed.
+                // items the store cannot sell are not listed
                 Product product = controller.products.WithID(definition.BaseID);
                 if (product != null && product.availableToPurchase)
                 {
@@ -77,7 +70,7 @@ namespace Assets.Scripts.IAP
         }
 
         /// <summary>
-        /// Buys an IAPItem or a tank product by id; ProcessPurchase or OnPurchaseFailed answers.
+        /// An IAPItem or a tank product; ProcessPurchase or OnPurchaseFailed answers.
         /// </summary>
         public void PurchaseItem(string id)
         {
@@ -104,8 +97,8 @@ namespace Assets.Scripts.IAP
         }
 
         /// <summary>
-        /// Awards a paid shop item (the offer also marks the starter pack bought); any other id is a
-        /// tank product and goes to UnityIAPManager.
+        /// Awards a shop item (the offer also marks the starter pack bought); any other id is a tank
+        /// product.
         /// </summary>
         public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
         {
@@ -117,13 +110,12 @@ namespace Assets.Scripts.IAP
                 return PurchaseProcessingResult.Complete;
             }
 
-            ProgressManager progress = Singleton<ProgressManager>.Instance;
             item.Award();
             if (item.IsOffer())
             {
-                progress.BuyStarterPack();
+                Singleton<ProgressManager>.Instance.BuyStarterPack();
             }
-            progress.SaveData();
+            Singleton<ProgressManager>.Instance.SaveData();
             return PurchaseProcessingResult.Complete;
         }
 
@@ -134,7 +126,7 @@ namespace Assets.Scripts.IAP
         }
 
         /// <summary>
-        /// Gold for crystals: awards and saves when the crystals suffice, else runs notHaveCrystals.
+        /// Gold for crystals; notHaveCrystals runs when they do not suffice.
         /// </summary>
         public void BuyGold(string id, Action notHaveCrystals)
         {

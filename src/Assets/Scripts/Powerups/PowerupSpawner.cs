@@ -35,9 +35,7 @@ namespace Assets.Scripts.Powerups
             }
         }
 
-        /// <summary>
-        /// Called on the master when a power-up was collected.
-        /// </summary>
+        // master: a power-up was collected
         public void DespawnPowerup(byte id)
         {
             photonView.RPC("RpcDespawn", PhotonTargets.All, id);

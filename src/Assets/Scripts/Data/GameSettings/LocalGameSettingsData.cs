@@ -2,9 +2,7 @@ using System;
 
 namespace Assets.Scripts.Data.GameSettings
 {
-    /// <summary>
-    /// Settings kept on this device with the progress; none are stored yet.
-    /// </summary>
+    // settings kept on this device with the progress; none yet
     [Serializable]
     public class LocalGameSettingsData
     {
