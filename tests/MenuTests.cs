@@ -81,6 +81,28 @@ namespace Tests
         }
 
         [Fact]
+        public void DecorationAndItsColourAreBoughtThenSaved()
+        {
+            Click("UI/GarageButton");
+            Engine.Roots.SelectMany(r => r.GetComponentsInChildren<GarageItem>(true))
+                .First(i => i.Category == GarageCategory.Decoration && i.ItemIndex == 1).Unlock();
+            Click("UI/ConfirmDialog/ConfirmButton");
+            Assert.True(Progress.IsDecorationUnlocked(1));
+            Assert.True(Progress.IsColourUnlockedForDecoration(1, 0));
+
+            var colours = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<DecorationColorItem>()).ToArray();
+            Assert.Equal(3, colours.Length);
+            colours[1].Unlock();
+            Click("UI/ConfirmDialog/ConfirmButton");
+            Assert.True(Progress.IsColourUnlockedForDecoration(1, 1));
+            Assert.Equal(450, Progress.GoldAmount);
+
+            Click("UI/GarageDialog/SaveButton");
+            Assert.Equal(1, Progress.SelectedTankDecoration);
+            Assert.Equal(1, Progress.GetSelectedMaterialForDecoration(1));
+        }
+
+        [Fact]
         public void ProgressIsKeptAcrossTwoRuns()
         {
             Click("UI/GarageButton");
