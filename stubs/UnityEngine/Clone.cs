@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    /// <summary>Clones objects as Instantiate does: serialized fields copied, references inside the hierarchy remapped.</summary>
+    // Clones objects as Instantiate does: serialized fields copied, references inside the hierarchy remapped.
     internal static class Cloner
     {
         private const int MaxDepth = 10;
@@ -26,22 +26,17 @@ namespace UnityEngine
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
-            GameObject source = original as GameObject;
+            GameObject source = original as GameObject ?? (original as Component)?.go;
             if (source is null)
             {
-                var component = original as Component;
-                if (component is null)
-                {
-                    throw new ArgumentException("Cannot instantiate a " + original.GetType().Name);
-                }
-                source = component.go;
+                throw new ArgumentException("Cannot instantiate a " + original.GetType().Name);
             }
 
-            var pairs = new List<KeyValuePair<Component, Component>>();
+            var pairs = new List<(Component, Component)>();
             GameObject root = CloneTree(source, map, pairs);
-            foreach (KeyValuePair<Component, Component> pair in pairs)
+            foreach ((Component from, Component to) in pairs)
             {
-                CopyFields(pair.Key, pair.Value, map, 0);
+                CopyFields(from, to, map, 0);
             }
             root.name = source.name + "(Clone)";
             Transform rt = root.transform;
@@ -54,7 +49,7 @@ namespace UnityEngine
                 rt.position = position;
                 rt.rotation = rotation;
             }
-            foreach (Transform t in Engine.Subtree(rt, true))
+            foreach (Transform t in Engine.Subtree(rt))
             {
                 foreach (Component c in t.go.components.ToArray())
                 {
@@ -64,7 +59,7 @@ namespace UnityEngine
             return original is GameObject ? root : map[original];
         }
 
-        private static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
+        private static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
         {
             var go = new GameObject(source.name);
             go.activeSelfValue = source.activeSelfValue;
@@ -89,7 +84,7 @@ namespace UnityEngine
                     ((Behaviour)copy).enabledValue = ((Behaviour)c).enabledValue;
                 }
                 map[c] = copy;
-                pairs.Add(new KeyValuePair<Component, Component>(c, copy));
+                pairs.Add((c, copy));
             }
             foreach (Transform child in st.children)
             {
@@ -106,15 +101,14 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                object copy;
-                if (TryCopy(f.GetValue(source), map, depth, out copy))
+                if (TryCopy(f.GetValue(source), map, depth, out object copy))
                 {
                     f.SetValue(target, copy);
                 }
             }
         }
 
-        /// <summary>A deep copy of a serialized value; false when the field is to keep the clone's own value.</summary>
+        // A deep copy of a serialized value; false when the field is to keep the clone's own value.
         private static bool TryCopy(object value, Dictionary<Object, Object> map, int depth, out object copy)
         {
             copy = value;
@@ -123,15 +117,14 @@ namespace UnityEngine
                 return true;
             }
             Type t = value.GetType();
-            if (IsUnityEvent(t))
+            if (value is Events.UnityEventBase)
             {
                 copy = Activator.CreateInstance(t, true);
                 return true;
             }
             if (value is Object)
             {
-                Object mapped;
-                if (map.TryGetValue((Object)value, out mapped))
+                if (map.TryGetValue((Object)value, out Object mapped))
                 {
                     copy = mapped;
                 }
@@ -151,8 +144,7 @@ namespace UnityEngine
                 Array result = Array.CreateInstance(t.GetElementType(), array.Length);
                 for (int i = 0; i < array.Length; i++)
                 {
-                    object item;
-                    if (TryCopy(array.GetValue(i), map, depth + 1, out item))
+                    if (TryCopy(array.GetValue(i), map, depth + 1, out object item))
                     {
                         result.SetValue(item, i);
                     }
@@ -166,17 +158,14 @@ namespace UnityEngine
                 Type element = t.GetGenericArguments()[0];
                 foreach (object entry in (IList)value)
                 {
-                    object item;
-                    list.Add(TryCopy(entry, map, depth + 1, out item) ? item : (element.IsValueType ? Activator.CreateInstance(element) : null));
+                    list.Add(TryCopy(entry, map, depth + 1, out object item) ? item : (element.IsValueType ? Activator.CreateInstance(element) : null));
                 }
                 copy = list;
                 return true;
             }
             if (t.IsValueType)
             {
-                object box = value; // GetValue already handed us a boxed copy
-                CopyFields(value, box, map, depth + 1);
-                copy = box;
+                CopyFields(value, value, map, depth + 1); // GetValue already handed us a boxed copy
                 return true;
             }
             if (!SerializationRules.IsSerializable(t))
@@ -189,18 +178,6 @@ namespace UnityEngine
             CopyFields(value, instance, map, depth + 1);
             copy = instance;
             return true;
-        }
-
-        private static bool IsUnityEvent(Type t)
-        {
-            for (Type k = t; k != null; k = k.BaseType)
-            {
-                if (k.FullName == "UnityEngine.Events.UnityEventBase")
-                {
-                    return true;
-                }
-            }
-            return false;
         }
     }
 }

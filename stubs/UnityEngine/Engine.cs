@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    /// <summary>Drives the headless engine: frames, scene building, prefabs and messages to every script.</summary>
     public static class Engine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -17,27 +16,13 @@ namespace UnityEngine
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static int building;
 
-        static Engine()
-        {
-            FrameTime = 0.05f;
-        }
+        public static float FrameTime { get; } = 0.05f;
 
-        /// <summary>Seconds of game time per frame.</summary>
-        public static float FrameTime { get; set; }
-
-        /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; set; }
 
-        /// <summary>The root objects of the scene (DontDestroyOnLoad ones included, assets not).</summary>
-        public static IEnumerable<GameObject> Roots
-        {
-            get
-            {
-                return objects.FindAll(go => !go.destroyed && go.transform.parentT is null && !go.assetRoot);
-            }
-        }
+        // DontDestroyOnLoad ones included, assets not.
+        public static IEnumerable<GameObject> Roots => objects.FindAll(go => !go.destroyed && go.transform.parentT is null && !go.assetRoot);
 
-        /// <summary>One frame: Start, Update, coroutines, LateUpdate, physics, then the deferred destroys.</summary>
         public static void Step()
         {
             Time.Advance(FrameTime);
@@ -52,9 +37,9 @@ namespace UnityEngine
                 {
                     c.started = true;
                     var routine = Messages.Send(c, "Start") as IEnumerator;
-                    if (routine != null && c is MonoBehaviour)
+                    if (routine != null && c is MonoBehaviour mb)
                     {
-                        StartCoroutine((MonoBehaviour)c, routine);
+                        StartCoroutine(mb, routine);
                     }
                 }
             }
@@ -69,7 +54,6 @@ namespace UnityEngine
             FlushDestroys();
         }
 
-        /// <summary>Steps frames until that much game time has passed.</summary>
         public static void Run(float seconds)
         {
             int frames = (int)Math.Ceiling(seconds / FrameTime - 1e-4);
@@ -79,21 +63,13 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>For tests: destroys everything, forgets prefabs, scenes and input, resets time and reloads PlayerPrefs.</summary>
+        // For tests: everything back to a fresh start.
         public static void Reset()
         {
             building = 0;
-            pending.Clear();
             for (int pass = 0; pass < 5 && objects.Count > 0; pass++)
             {
-                foreach (GameObject go in objects.ToArray())
-                {
-                    if (!go.destroyed && go.transform.parentT is null)
-                    {
-                        DestroyTree(go);
-                    }
-                }
-                objects.RemoveAll(go => go.destroyed);
+                DestroyRoots(go => true);
             }
             objects.Clear();
             prefabs.Clear();
@@ -108,7 +84,7 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
 
-        /// <summary>Runs build like a scene file: Awake/OnEnable of what it makes come after it returns.</summary>
+        // Runs build like a scene file: Awake/OnEnable of what it makes come after it returns.
         public static void Build(Action build)
         {
             building++;
@@ -121,20 +97,12 @@ namespace UnityEngine
                 building--;
                 if (building == 0)
                 {
-                    while (pending.Count > 0)
-                    {
-                        Component[] list = pending.ToArray();
-                        pending.Clear();
-                        foreach (Component c in list)
-                        {
-                            Activate(c);
-                        }
-                    }
+                    Drain(pending, Activate);
                 }
             }
         }
 
-        /// <summary>Makes prefab an asset (no scene, no messages, kept across loads), found by its name.</summary>
+        // Kept across loads, found by its name.
         public static void RegisterPrefab(GameObject prefab)
         {
             prefab.transform.Link(null);
@@ -144,27 +112,22 @@ namespace UnityEngine
 
         public static GameObject GetPrefab(string name)
         {
-            GameObject prefab;
-            return name != null && prefabs.TryGetValue(name, out prefab) && !prefab.destroyed ? prefab : null;
+            return name != null && prefabs.TryGetValue(name, out GameObject prefab) && !prefab.destroyed ? prefab : null;
         }
 
-        /// <summary>Marks root's hierarchy as an asset: outside every scene, gets no messages.</summary>
         internal static void MarkAsset(GameObject root)
         {
             root.assetRoot = true;
-            foreach (Transform t in Subtree(root.transform, true))
+            foreach (Transform t in Subtree(root.transform))
             {
                 foreach (Component c in t.go.components)
                 {
-                    if (c is MonoBehaviour)
-                    {
-                        StopCoroutines((MonoBehaviour)c, null);
-                    }
+                    StopCoroutines(c);
                 }
             }
         }
 
-        /// <summary>A scene object by slash path from a root ("UI/Shop/Buy"), inactive ones included.</summary>
+        // By slash path from a root ("UI/Shop/Buy"), inactive ones included.
         public static GameObject Find(string path)
         {
             string[] parts = path.Trim('/').Split('/');
@@ -200,35 +163,22 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>Sends a message to every component of every active scene object (as PUN's SendMonoMessage).</summary>
+        // As PUN's SendMonoMessage.
         public static void Broadcast(string methodName, params object[] args)
         {
             foreach (GameObject go in ActiveSceneObjects())
             {
-                foreach (Component c in go.components.ToArray())
-                {
-                    if (!c.destroyed && go.activeInHierarchy)
-                    {
-                        Messages.Send(c, methodName, args ?? new object[0]);
-                    }
-                }
+                go.Send(methodName, args);
             }
         }
 
-        /// <summary>Live, active objects that are in a scene (not assets).</summary>
-        internal static List<GameObject> ActiveSceneObjects()
-        {
-            return objects.FindAll(go => !go.destroyed && go.activeInHierarchy && !go.IsAsset);
-        }
+        internal static List<GameObject> ActiveSceneObjects() => objects.FindAll(go => !go.destroyed && go.activeInHierarchy && !go.IsAsset);
 
-        /// <summary>t and its descendants, pre-order; without includeInactive only the active-self chain.</summary>
-        internal static List<Transform> Subtree(Transform t, bool includeInactive)
+        // Pre-order, inactive ones included.
+        internal static List<Transform> Subtree(Transform t)
         {
             var list = new List<Transform>();
-            if (includeInactive || t.go.activeInHierarchy)
-            {
-                AddSubtree(t, list, includeInactive);
-            }
+            AddSubtree(t, list, true);
             return list;
         }
 
@@ -244,10 +194,7 @@ namespace UnityEngine
             }
         }
 
-        private static bool Runs(Component c)
-        {
-            return !c.destroyed && c.go.activeInHierarchy && (!(c is Behaviour) || ((Behaviour)c).enabledValue);
-        }
+        private static bool Runs(Component c) => !c.destroyed && c.go.activeInHierarchy && !(c is Behaviour b && !b.enabledValue);
 
         private static void Send(List<Component> comps, string message)
         {
@@ -260,9 +207,7 @@ namespace UnityEngine
             }
         }
 
-        // ---- lifecycle ----
-
-        /// <summary>Awake (once) and OnEnable for a component whose object is active; queued while building.</summary>
+        // Awake (once) and OnEnable; queued while building.
         internal static void Activate(Component c)
         {
             if (c.destroyed || c.go.destroyed || c.go.IsAsset || !c.go.activeInHierarchy)
@@ -279,28 +224,29 @@ namespace UnityEngine
                 c.awoken = true;
                 Messages.Send(c, "Awake");
             }
-            var b = c as Behaviour;
-            if (b is object && b.enabledValue && !c.enableCalled && !c.destroyed && c.go.activeInHierarchy)
+            if (c is Behaviour b && b.enabledValue && !c.destroyed && c.go.activeInHierarchy)
             {
-                c.enableCalled = true;
-                Messages.Send(c, "OnEnable");
+                Enable(c, true);
             }
         }
 
         private static void Deactivate(Component c)
         {
-            if (c.enableCalled)
+            Enable(c, false);
+            StopCoroutines(c);
+        }
+
+        // OnEnable or OnDisable when that changes.
+        private static void Enable(Component c, bool on)
+        {
+            if (c.enableCalled != on)
             {
-                c.enableCalled = false;
-                Messages.Send(c, "OnDisable");
-            }
-            if (c is MonoBehaviour)
-            {
-                StopCoroutines((MonoBehaviour)c, null);
+                c.enableCalled = on;
+                Messages.Send(c, on ? "OnEnable" : "OnDisable");
             }
         }
 
-        /// <summary>go's activeInHierarchy just changed: messages for it and its active-self descendants.</summary>
+        // For go and its active-self descendants.
         internal static void ActiveChanged(GameObject go, bool active)
         {
             var changed = new List<Transform>();
@@ -327,19 +273,8 @@ namespace UnityEngine
             {
                 return;
             }
-            if (b.enabledValue && !b.enableCalled)
-            {
-                b.enableCalled = true;
-                Messages.Send(b, "OnEnable");
-            }
-            else if (!b.enabledValue && b.enableCalled)
-            {
-                b.enableCalled = false;
-                Messages.Send(b, "OnDisable");
-            }
+            Enable(b, b.enabledValue);
         }
-
-        // ---- destruction ----
 
         internal static void QueueDestroy(Object obj)
         {
@@ -356,23 +291,25 @@ namespace UnityEngine
             destroyQueue.Add(obj);
         }
 
-        /// <summary>Carries out the queued Destroy calls (including those made meanwhile by OnDestroy).</summary>
-        internal static void FlushDestroys()
+        // The queued destroys, and those queued meanwhile by OnDestroy.
+        internal static void FlushDestroys() => Drain(destroyQueue, DestroyNow);
+
+        private static void Drain<T>(List<T> queue, Action<T> run)
         {
-            while (destroyQueue.Count > 0)
+            while (queue.Count > 0)
             {
-                Object[] list = destroyQueue.ToArray();
-                destroyQueue.Clear();
-                foreach (Object o in list)
+                T[] list = queue.ToArray();
+                queue.Clear();
+                foreach (T item in list)
                 {
-                    DestroyNow(o);
+                    run(item);
                 }
             }
         }
 
-        internal static void DestroyNow(Object obj)
+        private static void DestroyNow(Object obj)
         {
-            if (obj is null || obj.destroyed)
+            if (obj.destroyed)
             {
                 return;
             }
@@ -380,10 +317,6 @@ namespace UnityEngine
             {
                 DestroyTree((GameObject)obj);
                 objects.RemoveAll(go => go.destroyed);
-            }
-            else if (obj is Transform)
-            {
-                Debug.LogError("Destroying the Transform component is not permitted; destroy the GameObject instead.");
             }
             else if (obj is Component)
             {
@@ -398,10 +331,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>OnDisable/OnDestroy for the whole subtree, then marks it destroyed and detaches it.</summary>
+        // OnDisable/OnDestroy for the whole subtree, then marks it destroyed.
         private static void DestroyTree(GameObject root)
         {
-            List<Transform> all = Subtree(root.transform, true);
+            List<Transform> all = Subtree(root.transform);
             foreach (Transform t in all)
             {
                 foreach (Component c in t.go.components.ToArray())
@@ -426,36 +359,30 @@ namespace UnityEngine
             {
                 return;
             }
-            if (c.enableCalled)
-            {
-                c.enableCalled = false;
-                Messages.Send(c, "OnDisable");
-            }
-            if (c is MonoBehaviour)
-            {
-                StopCoroutines((MonoBehaviour)c, null);
-            }
+            Deactivate(c);
             if (c.awoken && !c.go.IsAsset)
             {
                 Messages.Send(c, "OnDestroy");
             }
         }
 
-        /// <summary>For a scene load: destroys every scene object that is neither DontDestroyOnLoad nor an asset.</summary>
         internal static void UnloadScene()
         {
             FlushDestroys();
+            DestroyRoots(go => !go.persistent && !go.assetRoot);
+        }
+
+        private static void DestroyRoots(Predicate<GameObject> which)
+        {
             foreach (GameObject go in objects.ToArray())
             {
-                if (!go.destroyed && go.transform.parentT is null && !go.persistent && !go.assetRoot)
+                if (!go.destroyed && go.transform.parentT is null && which(go))
                 {
                     DestroyTree(go);
                 }
             }
             objects.RemoveAll(go => go.destroyed);
         }
-
-        // ---- coroutines ----
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -469,21 +396,18 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine();
-            co.owner = owner;
-            co.routine = routine;
+            var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             coroutines.Add(co);
             Advance(co);
             return co;
         }
 
-        /// <summary>Stops owner's coroutines (only the one running routine, when given).</summary>
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        private static void StopCoroutines(Component owner)
         {
             foreach (Coroutine co in coroutines)
             {
-                if (ReferenceEquals(co.owner, owner) && (routine == null || ReferenceEquals(co.routine, routine)))
+                if (ReferenceEquals(co.owner, owner))
                 {
                     co.done = true;
                 }
@@ -508,7 +432,7 @@ namespace UnityEngine
             Advance(co);
         }
 
-        /// <summary>Runs the coroutine up to its next yield that waits.</summary>
+        // Runs the coroutine up to its next yield that waits.
         private static void Advance(Coroutine co)
         {
             while (!co.done)
@@ -566,22 +490,15 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Calls methods by name as Unity's messages do: any visibility, inherited, most derived first.</summary>
+    // Calls methods by name as Unity's messages do: any visibility, inherited, most derived first.
     internal static class Messages
     {
-        private static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> cache = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
+        private static readonly Dictionary<(Type, string), MethodInfo[]> cache = new Dictionary<(Type, string), MethodInfo[]>();
         private static readonly object[] none = new object[0];
 
         private static MethodInfo[] Find(Type type, string name)
         {
-            Dictionary<string, MethodInfo[]> byName;
-            if (!cache.TryGetValue(type, out byName))
-            {
-                byName = new Dictionary<string, MethodInfo[]>();
-                cache[type] = byName;
-            }
-            MethodInfo[] found;
-            if (!byName.TryGetValue(name, out found))
+            if (!cache.TryGetValue((type, name), out MethodInfo[] found))
             {
                 var list = new List<MethodInfo>();
                 var seen = new HashSet<MethodInfo>();
@@ -595,13 +512,12 @@ namespace UnityEngine
                         }
                     }
                 }
-                found = list.ToArray();
-                byName[name] = found;
+                cache[(type, name)] = found = list.ToArray();
             }
             return found;
         }
 
-        /// <summary>Calls target's method of that name with args; returns its result (null if none ran).</summary>
+        // The method's result (null if none ran).
         internal static object Send(Object target, string name, params object[] args)
         {
             MethodInfo[] methods = Find(target.GetType(), name);
@@ -610,8 +526,7 @@ namespace UnityEngine
                 return null;
             }
             args = args ?? none;
-            MethodInfo method;
-            object[] callArgs = Pick(methods, args, out method);
+            object[] callArgs = Pick(methods, args, out MethodInfo method);
             if (method == null)
             {
                 return null;
@@ -679,7 +594,7 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Logs an exception thrown by a script and carries on, as Unity does.</summary>
+        // Logs a script's exception and carries on, as Unity does.
         internal static void Report(Object target, string method, Exception e)
         {
             string where = "";

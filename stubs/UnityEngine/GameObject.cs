@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>A named node with components; active state, tag and layer.</summary>
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
@@ -14,10 +13,6 @@ namespace UnityEngine
         private readonly Transform tr;
         private string tagValue = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -25,83 +20,35 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
-        }
+        // A prefab/template (or under one): not in any scene, gets no messages.
+        internal bool IsAsset => Up(go => go.assetRoot);
 
-        /// <summary>A prefab/template (or under one): not in any scene, gets no messages.</summary>
-        internal bool IsAsset
-        {
-            get
-            {
-                for (Transform t = tr; t is object; t = t.parentT)
-                {
-                    if (t.go.assetRoot)
-                    {
-                        return true;
-                    }
-                }
-                return false;
-            }
-            set { assetRoot = value; }
-        }
+        public Transform transform => tr;
 
-        /// <summary>Under a DontDestroyOnLoad root.</summary>
-        internal bool IsPersistent
-        {
-            get
-            {
-                for (Transform t = tr; t is object; t = t.parentT)
-                {
-                    if (t.go.persistent)
-                    {
-                        return true;
-                    }
-                }
-                return false;
-            }
-        }
-
-        public Transform transform
-        {
-            get { return tr; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
+        public GameObject gameObject => this;
 
         public string tag
         {
-            get { return tagValue; }
-            set { tagValue = value ?? "Untagged"; }
+            get => tagValue;
+            set => tagValue = value ?? "Untagged";
         }
 
         public int layer { get; set; }
 
-        public bool activeSelf
-        {
-            get { return activeSelfValue; }
-        }
+        public bool activeSelf => activeSelfValue;
 
-        public bool activeInHierarchy
+        public bool activeInHierarchy => !Up(go => !go.activeSelfValue);
+
+        private bool Up(Func<GameObject, bool> test)
         {
-            get
+            for (Transform t = tr; t is object; t = t.parentT)
             {
-                for (Transform t = tr; t is object; t = t.parentT)
+                if (test(t.go))
                 {
-                    if (!t.go.activeSelfValue)
-                    {
-                        return false;
-                    }
+                    return true;
                 }
-                return true;
             }
+            return false;
         }
 
         public void SetActive(bool value)
@@ -118,15 +65,7 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return tagValue == tag;
-        }
-
-        public T AddComponent<T>() where T : Component
-        {
-            return (T)AddComponent(typeof(T));
-        }
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type componentType)
         {
@@ -135,7 +74,7 @@ namespace UnityEngine
             return c;
         }
 
-        /// <summary>Creates and attaches a component without any message.</summary>
+        // Without any message.
         internal Component AddSilently(Type type)
         {
             Component c;
@@ -165,17 +104,7 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-            {
-                if (type.IsInstanceOfType(c))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
+        public Component GetComponent(Type type) => components.Find(type.IsInstanceOfType);
 
         public T[] GetComponents<T>()
         {
@@ -196,12 +125,7 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : default(T);
         }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
             if (includeInactive || activeInHierarchy)
@@ -211,28 +135,11 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            foreach (Component c in GetComponentsInChildren<Component>(includeInactive))
-            {
-                if (type.IsInstanceOfType(c))
-                {
-                    list.Add(c);
-                }
-            }
-            return list.ToArray();
-        }
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive) => Array.FindAll(GetComponentsInChildren<Component>(includeInactive), type.IsInstanceOfType);
 
         private static void Collect<T>(Transform t, List<T> list, bool includeInactive)
         {
-            foreach (Component c in t.go.components)
-            {
-                if (c is T)
-                {
-                    list.Add((T)(object)c);
-                }
-            }
+            list.AddRange(t.go.GetComponents<T>());
             foreach (Transform child in t.children)
             {
                 if (includeInactive || child.go.activeSelfValue)
@@ -255,32 +162,20 @@ namespace UnityEngine
             return default(T);
         }
 
-        /// <summary>The first active scene object with that tag.</summary>
-        public static GameObject FindWithTag(string tag)
+        public static GameObject FindWithTag(string tag) => Engine.ActiveSceneObjects().Find(go => go.tagValue == tag);
+
+        // To each live component while the object stays active.
+        internal void Send(string message, params object[] args)
         {
-            foreach (GameObject go in Engine.ActiveSceneObjects())
+            foreach (Component c in components.ToArray())
             {
-                if (go.tagValue == tag)
+                if (!c.destroyed && activeInHierarchy)
                 {
-                    return go;
+                    Messages.Send(c, message, args);
                 }
             }
-            return null;
         }
 
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.ActiveSceneObjects().FindAll(go => go.tagValue == tag).ToArray();
-        }
-
-        /// <summary>The first active scene object with that name (or slash path).</summary>
-        public static GameObject Find(string name)
-        {
-            GameObject found = name.IndexOf('/') >= 0 ? Engine.Find(name) : Engine.ActiveSceneObjects().Find(go => go.name == name);
-            return found is object && found.activeInHierarchy ? found : null;
-        }
-
-        /// <summary>Calls the method of that name on every script of this (active) object.</summary>
         public void SendMessage(string methodName, object value = null)
         {
             if (!activeInHierarchy)
@@ -294,15 +189,6 @@ namespace UnityEngine
                 {
                     Messages.Send(c, methodName, args);
                 }
-            }
-        }
-
-        /// <summary>SendMessage on this object and every active descendant.</summary>
-        public void BroadcastMessage(string methodName, object value = null)
-        {
-            foreach (Transform t in Engine.Subtree(tr, false))
-            {
-                t.go.SendMessage(methodName, value);
             }
         }
     }

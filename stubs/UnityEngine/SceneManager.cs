@@ -4,49 +4,35 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    /// <summary>How a scene is loaded (only Single is done here).</summary>
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
-    /// <summary>A loaded scene.</summary>
     public struct Scene
     {
         private readonly string sceneName;
 
-        internal Scene(string name)
-        {
-            sceneName = name;
-        }
+        internal Scene(string name) => sceneName = name;
 
-        public string name
-        {
-            get { return sceneName ?? ""; }
-        }
+        public string name => sceneName ?? "";
     }
 
-    /// <summary>Loads scenes by running the builder the host registered under their name.</summary>
+    // Loads a scene by running the builder the host registered under its name.
     public static class SceneManager
     {
         private static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         private static string active = "";
 
-        /// <summary>Raised after a load, once the new scene's Awake/OnEnable have run.</summary>
+        // Raised after a load, once the new scene's Awake/OnEnable have run.
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
-        /// <summary>Host/tests: what building the scene of that name does (run in Engine.Build mode).</summary>
-        public static void RegisterScene(string name, Action builder)
-        {
-            builders[name] = builder;
-        }
+        // Run in Engine.Build mode.
+        public static void RegisterScene(string name, Action builder) => builders[name] = builder;
 
-        /// <summary>Destroys all but DontDestroyOnLoad objects and assets, then builds the named scene.</summary>
         public static void LoadScene(string sceneName)
         {
-            Action builder;
-            if (sceneName == null || !builders.TryGetValue(sceneName, out builder))
+            if (sceneName == null || !builders.TryGetValue(sceneName, out Action builder))
             {
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been registered.");
                 return;
@@ -54,17 +40,10 @@ namespace UnityEngine.SceneManagement
             Engine.UnloadScene();
             active = sceneName;
             Engine.Build(builder);
-            Action<Scene, LoadSceneMode> loaded = sceneLoaded;
-            if (loaded != null)
-            {
-                loaded(GetActiveScene(), LoadSceneMode.Single);
-            }
+            sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
         }
 
-        public static Scene GetActiveScene()
-        {
-            return new Scene(active);
-        }
+        public static Scene GetActiveScene() => new Scene(active);
 
         internal static void ResetScenes()
         {

@@ -6,117 +6,56 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    /// <summary>Game time, advanced only by Engine.Step.</summary>
+    // Advanced only by Engine.Step (time scale always 1).
     public static class Time
     {
         internal static double timeD;
-        private static double unscaledD;
-
-        static Time()
-        {
-            timeScale = 1f;
-        }
 
         public static float deltaTime { get; private set; }
 
-        public static float unscaledDeltaTime { get; private set; }
+        public static float unscaledDeltaTime => deltaTime;
 
-        public static float time
-        {
-            get { return (float)timeD; }
-        }
-
-        public static float unscaledTime
-        {
-            get { return (float)unscaledD; }
-        }
-
-        public static float realtimeSinceStartup
-        {
-            get { return (float)unscaledD; }
-        }
+        public static float time => (float)timeD;
 
         public static int frameCount { get; private set; }
 
-        public static float timeScale { get; set; }
-
         internal static void Advance(float frame)
         {
-            unscaledDeltaTime = frame;
-            deltaTime = frame * timeScale;
+            deltaTime = frame;
             timeD += deltaTime;
-            unscaledD += frame;
             frameCount++;
         }
 
         internal static void ResetTime()
         {
             timeD = 0;
-            unscaledD = 0;
             deltaTime = 0f;
-            unscaledDeltaTime = 0f;
             frameCount = 0;
-            timeScale = 1f;
         }
     }
 
-    /// <summary>Log lines on standard output; warnings and errors carry their level.</summary>
     public static class Debug
     {
-        public static void Log(object message)
-        {
-            Console.Out.WriteLine(Text(message));
-        }
+        public static void Log(object message) => Console.Out.WriteLine(Text(message));
 
-        public static void LogWarning(object message)
-        {
-            Console.Out.WriteLine("Warning: " + Text(message));
-        }
+        public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + Text(message));
 
-        public static void LogError(object message)
-        {
-            Console.Out.WriteLine("Error: " + Text(message));
-        }
+        public static void LogError(object message) => Console.Out.WriteLine("Error: " + Text(message));
 
-        public static void LogException(Exception exception)
-        {
-            LogError(exception.GetType().Name + ": " + exception.Message);
-        }
-
-        private static string Text(object message)
-        {
-            return message == null ? "Null" : message.ToString();
-        }
+        private static string Text(object message) => message == null ? "Null" : message.ToString();
     }
 
-    /// <summary>The running application.</summary>
     public static class Application
     {
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
-        /// <summary>The folder of the PlayerPrefs file.</summary>
-        public static string persistentDataPath
-        {
-            get { return PlayerPrefs.Folder; }
-        }
-
-        /// <summary>Asks the host to stop (Engine.QuitRequested).</summary>
-        public static void Quit()
-        {
-            Engine.QuitRequested = true;
-        }
+        public static void Quit() => Engine.QuitRequested = true;
     }
 
-    /// <summary>Facts about this machine.</summary>
     public static class SystemInfo
     {
         private static string idFolder;
         private static string id;
 
-        /// <summary>A stable id: a GUID made once and kept in the PlayerPrefs folder.</summary>
+        // A GUID made once and kept in the PlayerPrefs folder.
         public static string deviceUniqueIdentifier
         {
             get
@@ -141,7 +80,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Typed key/value settings kept in prefs.json in the folder named by TANKS_PREFS_DIR; every change writes through.</summary>
+    // prefs.json in TANKS_PREFS_DIR; every change writes through.
     public static class PlayerPrefs
     {
         private sealed class Store
@@ -155,7 +94,6 @@ namespace UnityEngine
         private static Store store;
         private static string folder;
 
-        /// <summary>The folder of prefs.json (env var TANKS_PREFS_DIR, else LocalApplicationData/TanksGame).</summary>
         internal static string Folder
         {
             get
@@ -192,7 +130,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Forgets the loaded values and reads them again (from the folder the env var names now).</summary>
+        // Reads the values again (from the folder the env var names now).
         internal static void Reload()
         {
             store = null;
@@ -214,19 +152,6 @@ namespace UnityEngine
             return store.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Load();
-            store = new Store();
-            Save();
-        }
-
         private static void Remove(string key)
         {
             Load();
@@ -237,14 +162,8 @@ namespace UnityEngine
 
         public static int GetInt(string key)
         {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
             Load();
-            int v;
-            return store.ints.TryGetValue(key, out v) ? v : defaultValue;
+            return store.ints.TryGetValue(key, out int v) ? v : 0;
         }
 
         public static void SetInt(string key, int value)
@@ -254,35 +173,10 @@ namespace UnityEngine
             Save();
         }
 
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
+        public static string GetString(string key, string defaultValue = "")
         {
             Load();
-            float v;
-            return store.floats.TryGetValue(key, out v) ? v : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Remove(key);
-            store.floats[key] = value;
-            Save();
-        }
-
-        public static string GetString(string key)
-        {
-            return GetString(key, "");
-        }
-
-        public static string GetString(string key, string defaultValue)
-        {
-            Load();
-            string v;
-            return store.strings.TryGetValue(key, out v) ? v : defaultValue;
+            return store.strings.TryGetValue(key, out string v) ? v : defaultValue;
         }
 
         public static void SetString(string key, string value)
@@ -293,7 +187,6 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Held axes and buttons, set by the host or tests.</summary>
     public static class Input
     {
         private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
@@ -301,32 +194,17 @@ namespace UnityEngine
 
         public static float GetAxis(string axisName)
         {
-            float v;
-            return axes.TryGetValue(axisName, out v) ? v : 0f;
-        }
-
-        public static float GetAxisRaw(string axisName)
-        {
-            return GetAxis(axisName);
+            return axes.TryGetValue(axisName, out float v) ? v : 0f;
         }
 
         public static bool GetButton(string buttonName)
         {
-            bool v;
-            return buttons.TryGetValue(buttonName, out v) && v;
+            return buttons.TryGetValue(buttonName, out bool v) && v;
         }
 
-        /// <summary>Holds an axis at value (-1..1) until changed.</summary>
-        public static void SetAxis(string axisName, float value)
-        {
-            axes[axisName] = Mathf.Clamp(value, -1f, 1f);
-        }
+        public static void SetAxis(string axisName, float value) => axes[axisName] = Mathf.Clamp(value, -1f, 1f);
 
-        /// <summary>Holds a button down (true) or releases it.</summary>
-        public static void SetButton(string buttonName, bool held)
-        {
-            buttons[buttonName] = held;
-        }
+        public static void SetButton(string buttonName, bool held) => buttons[buttonName] = held;
 
         internal static void ResetState()
         {
@@ -335,52 +213,23 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A text file shipped with the game.</summary>
     public class TextAsset : Object
     {
-        private readonly string content;
+        public TextAsset(string text) => this.text = text;
 
-        public TextAsset() : this("")
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            content = text ?? "";
-        }
-
-        public string text
-        {
-            get { return content; }
-        }
-
-        public override string ToString()
-        {
-            return content;
-        }
+        public string text { get; }
     }
 
-    /// <summary>Loads shipped data: text files from the output's Resources folder, prefabs registered with the engine.</summary>
     public static class Resources
     {
+        // A TextAsset from Resources/<path>.json|.txt, or the prefab of that name.
         public static T Load<T>(string path) where T : Object
-        {
-            return Load(path, typeof(T)) as T;
-        }
-
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
-        /// <summary>A TextAsset from Resources/&lt;path&gt;.json|.txt, or the registered prefab (or its component) of that name.</summary>
-        public static Object Load(string path, Type systemTypeInstance)
         {
             if (path == null)
             {
                 return null;
             }
-            Type t = systemTypeInstance;
+            Type t = typeof(T);
             if (t != typeof(TextAsset))
             {
                 GameObject prefab = Engine.GetPrefab(path) ?? Engine.GetPrefab(path.Substring(path.LastIndexOf('/') + 1));
@@ -388,11 +237,11 @@ namespace UnityEngine
                 {
                     if (t.IsAssignableFrom(typeof(GameObject)))
                     {
-                        return prefab;
+                        return prefab as T;
                     }
                     if (typeof(Component).IsAssignableFrom(t))
                     {
-                        return prefab.GetComponent(t);
+                        return prefab.GetComponent(t) as T;
                     }
                 }
             }
@@ -405,7 +254,7 @@ namespace UnityEngine
                     {
                         var asset = new TextAsset(File.ReadAllText(file));
                         asset.name = Path.GetFileName(path);
-                        return asset;
+                        return asset as T;
                     }
                 }
             }
