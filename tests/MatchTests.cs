@@ -32,7 +32,7 @@ namespace Tests
         private static void PlayWithoutBots()
         {
             Click("UI/PlayButton");
-            Find<BotSpawner>().StopAllCoroutines();
+            Find<BotSpawner>().maxBots = 0;
             Engine.Step();
             Local.transform.position = Vector3.zero;
         }

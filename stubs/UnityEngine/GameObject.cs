@@ -20,6 +20,14 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
+        public GameObject(string name, params Type[] components) : this(name)
+        {
+            foreach (Type t in components)
+            {
+                AddComponent(t);
+            }
+        }
+
         // A prefab/template (or under one): not in any scene, gets no messages.
         internal bool IsAsset => Up(go => go.assetRoot);
 
