@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Reflection;
 using Assets.Scripts.Powerups;
+using Assets.Scripts.UI;
 using Assets.Scripts.UI.Game;
 using TanksMP;
 using UnityEngine;
@@ -140,16 +141,21 @@ namespace Tests
             Assert.InRange(Local.transform.position.x, -20f, -10f);
         }
 
-        [Fact]
-        public void ReachingMaxScoreEndsTheMatchWithRewards()
+        /// <summary>The red team one point short of maxScore, then the local tank's kill.</summary>
+        private static void WinWithAKill()
         {
             PlayWithoutBots();
-            PhotonNetwork.room.AddScore(0);
-            for (int i = 1; i < Game.maxScore - 1; i++)
+            for (int i = 1; i < Game.maxScore; i++)
             {
                 PhotonNetwork.room.AddScore(0);
             }
             Tank(1, new Vector3(10f, 0f, 10f)).TakeDamage(Local.gameObject, 1000);
+        }
+
+        [Fact]
+        public void ReachingMaxScoreEndsTheMatchWithRewards()
+        {
+            WinWithAKill();
 
             Assert.True(Game.GameOver);
             Assert.Equal("Red wins!", Find<UIGame>().GameOverText.text);
@@ -161,6 +167,19 @@ namespace Tests
             // reaches level 2 and its 100 gold
             Assert.Equal(1270, Progress.GoldAmount);
             Assert.Equal(1, Progress.GetPlayerLevel());
+        }
+
+        [Fact]
+        public void WatchedBonusAdAddsGoldAfterTheMatch()
+        {
+            WinWithAKill();
+            Engine.Run(6f);
+            Assert.True(Find<SharingDialog>().gameObject.activeSelf);
+
+            Find<GameOverDialog>().GetBonus();
+            Assert.Equal(1370, Progress.GoldAmount);
+            Assert.Equal("270", Find<GameOverDialog>().TotalGoldReward.text);
+            Assert.False(Find<GameOverDialog>().BonusButton.activeSelf);
         }
 
         [Fact]
