@@ -23,10 +23,10 @@ namespace Tests
             return Engine.Find(path).GetComponent<Text>().text;
         }
 
-        private static GarageItem ColorItem(int index)
+        private static GarageItem Item(GarageCategory category, int index)
         {
             return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<GarageItem>(true))
-                .First(i => i.Category == GarageCategory.Color && i.ItemIndex == index);
+                .First(i => i.Category == category && i.ItemIndex == index);
         }
 
         [Fact]
@@ -49,14 +49,14 @@ namespace Tests
             Click("UI/GarageButton");
 
             // 500 gold with 100 held and no crystals to convert.
-            ColorItem(2).Unlock();
+            Item(GarageCategory.Color, 2).Unlock();
             Click("UI/ConfirmDialog/ConfirmButton");
             Assert.True(Engine.Find("UI/MessageDialog").activeSelf);
             Assert.Equal("NOT ENOUGH RESOURCES", Find<MessageDialog>().Description.text);
             Assert.False(Progress.IsTankColorUnlocked(2));
 
             Progress.AddGold(500, true);
-            ColorItem(2).Unlock();
+            Item(GarageCategory.Color, 2).Unlock();
             Click("UI/ConfirmDialog/ConfirmButton");
             Assert.True(Progress.IsTankColorUnlocked(2));
             Assert.Equal(100, Progress.GoldAmount);
@@ -68,7 +68,7 @@ namespace Tests
             Progress.RemoveCurrency(PriceCurrency.Gold, 900);
             Click("UI/GarageButton");
 
-            ColorItem(2).Unlock();
+            Item(GarageCategory.Color, 2).Unlock();
             Click("UI/ConfirmDialog/ConfirmButton");
             var convert = Engine.Find("UI/ConvertResourceDialog").GetComponent<MessageDialog>();
             Assert.True(convert.gameObject.activeSelf);
@@ -84,8 +84,7 @@ namespace Tests
         public void DecorationAndItsColourAreBoughtThenSaved()
         {
             Click("UI/GarageButton");
-            Engine.Roots.SelectMany(r => r.GetComponentsInChildren<GarageItem>(true))
-                .First(i => i.Category == GarageCategory.Decoration && i.ItemIndex == 1).Unlock();
+            Item(GarageCategory.Decoration, 1).Unlock();
             Click("UI/ConfirmDialog/ConfirmButton");
             Assert.True(Progress.IsDecorationUnlocked(1));
             Assert.True(Progress.IsColourUnlockedForDecoration(1, 0));
@@ -106,7 +105,7 @@ namespace Tests
         public void ProgressIsKeptAcrossTwoRuns()
         {
             Click("UI/GarageButton");
-            ColorItem(1).Unlock();
+            Item(GarageCategory.Color, 1).Unlock();
             Click("UI/ConfirmDialog/ConfirmButton");
             Progress.RemoveEnergy(1);
 

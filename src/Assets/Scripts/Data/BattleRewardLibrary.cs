@@ -26,8 +26,13 @@ namespace Assets.Scripts.Data
         [SerializeField]
         private ExperienceReward ExperienceReward;      // its Amount is the base experience of a match
 
-        private ExperienceReward _baseOf;
         private int _baseExperience;
+
+        protected override void Awake()
+        {
+            base.Awake();
+            _baseExperience = ExperienceReward.GetAmount();
+        }
 
         public IReward GeParticipationReward()
         {
@@ -60,12 +65,6 @@ namespace Assets.Scripts.Data
         /// </summary>
         public IReward GetExpercienceReward()
         {
-            if (_baseOf != ExperienceReward)
-            {
-                _baseOf = ExperienceReward;
-                _baseExperience = ExperienceReward.GetAmount();
-            }
-
             ExperienceReward.SetAmount(_baseExperience);
             return ExperienceReward;
         }
