@@ -206,6 +206,13 @@ namespace Tests
             Assert.Equal(60, Health(enemy));
             Fire(1f);
             Assert.Equal(19, Progress.GetAmountBooster(WeaponType.Rocket));
+
+            // no first aid for a destroyed tank
+            Local.TakeDamage(enemy.gameObject, 1000);
+            int firstAids = Progress.GetAmountBooster(WeaponType.FirstAid);
+            Engine.Find("UI/Weapons/FirstAid").GetComponent<Assets.Scripts.UI.UiWeapon>().SelectButton.onClick.Invoke();
+            Assert.Equal(firstAids, Progress.GetAmountBooster(WeaponType.FirstAid));
+            Assert.Equal(0, Health(Local));
         }
 
         [Fact]

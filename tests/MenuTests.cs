@@ -47,6 +47,7 @@ namespace Tests
             Progress.RemoveCurrency(PriceCurrency.Gold, 900);
             Progress.RemoveCurrency(PriceCurrency.Crystals, 50);
             Click("UI/GarageButton");
+            Assert.False(Item(GarageCategory.Color, 0).LockedObject.activeSelf);
 
             // 500 gold with 100 held and no crystals to convert.
             Item(GarageCategory.Color, 2).Unlock();

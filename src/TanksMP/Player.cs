@@ -252,7 +252,7 @@ namespace TanksMP
             }
         }
 
-        // HUD weapon slot: first aid heals at once, any other becomes the weapon
+        // HUD weapon slot: first aid heals at once (only a tank in play), any other becomes the weapon
         void OnChangeWeapon(WeaponType type)
         {
             if (type != WeaponType.FirstAid)
@@ -261,7 +261,7 @@ namespace TanksMP
                 return;
             }
 
-            if (ProgressManager.Instance.UseBooster(WeaponType.FirstAid))
+            if (_state == PlayerState.Play && ProgressManager.Instance.UseBooster(WeaponType.FirstAid))
             {
                 int level;
                 BoosterDefinition firstAid = GetBooster(WeaponType.FirstAid, out level);

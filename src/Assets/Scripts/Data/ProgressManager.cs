@@ -112,6 +112,7 @@ namespace Assets.Scripts.Data
                 _data.StarterPackCurrentTime = StarterPackDuration;
                 _data.IsFirstRun = true;
                 UnlockTank(0);
+                UnlockTankColor(0);
                 SetDecorationUnlocked(0, true);
                 SetDecorationColourUnlocked(0, 0, true);
             }
