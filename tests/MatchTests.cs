@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Reflection;
+using Assets.Scripts.Data;
 using Assets.Scripts.Powerups;
 using Assets.Scripts.UI;
 using Assets.Scripts.UI.Game;
@@ -139,6 +140,27 @@ namespace Tests
             Assert.False(Engine.Find("UI/DeathScreen").activeSelf);
             Assert.True(Local.HealthIsMax());
             Assert.InRange(Local.transform.position.x, -20f, -10f);
+        }
+
+        [Fact]
+        public void SavedColourAndDecorationAreWornAndTheDecorationComesBackAfterARespawn()
+        {
+            Progress.SetTankColor(2);
+            Progress.SetDecorationUnlocked(1, true);
+            Progress.SetDecorationColourUnlocked(1, 1, true);
+            Progress.SetSelectedMaterialForDecoration(1, 1);
+            Progress.SelectedTankDecoration = 1;
+            PlayWithoutBots();
+
+            var decoration = Local.GetComponentInChildren<TankDecoration>();
+            Assert.Equal("DecorationPoint_Top", decoration.transform.parent.name);
+            Assert.Equal(TanksLibrary.Instance.GetColorForDecoration(1, 1).Material.color, decoration.GetComponentInChildren<MeshRenderer>().material.color);
+            Assert.Equal(TanksLibrary.Instance.GetColorByIndex(2).Color, Local.Display.TankRenderers[0].material.color);
+
+            Local.TakeDamage(Tank(1, new Vector3(10f, 0f, 10f)).gameObject, 1000);
+            Assert.Null(Local.GetComponentInChildren<TankDecoration>());
+            Engine.Run(5.5f);
+            Assert.NotNull(Local.GetComponentInChildren<TankDecoration>());
         }
 
         /// <summary>The red team one point short of maxScore, then the local tank's kill.</summary>

@@ -60,7 +60,7 @@ namespace TanksMP
             }
         }
 
-        // the selected tank at its level, on the least filled team
+        // the selected tank at its level, colour and decoration, on the least filled team
         void SpawnLocalTank()
         {
             GameManager gameManager = GameManager.GetInstance();
@@ -68,7 +68,11 @@ namespace TanksMP
             TankTypeDefinition tank = TanksLibrary.Instance.GetTankDataForIndex(progress.SelectedTank);
             int team = gameManager.GetTeamFill();
 
-            object[] data = new object[] { progress.GetTankLevel(progress.SelectedTank), true };
+            // the garage's choices ride along, so every client paints the tank the same;
+            // a negative stored decoration colour is shown as 0, as the garage preview does
+            int decoration = progress.SelectedTankDecoration;
+            int material = System.Math.Max(0, progress.GetSelectedMaterialForDecoration(decoration));
+            object[] data = new object[] { progress.GetTankLevel(progress.SelectedTank), true, progress.SelectedTankColor, decoration, material };
             GameObject obj = PhotonNetwork.Instantiate(tank.DisplayPrefab.name, gameManager.GetSpawnPosition(team), Quaternion.identity, 0, data);
 
             obj.GetComponent<Player>().GetView().SetTeam(team);

@@ -11,9 +11,9 @@ using UnityEngine;
 namespace TanksMP
 {
     /// <summary>
-    /// A tank: the human's (instantiated with data { level, true }), a bot (no data, driven by the
-    /// master) or the garage preview model. The master owns health, damage, kills and score; what
-    /// every client must see goes by RPC.
+    /// A tank: the human's (instantiated with data { level, true, colour, decoration, decoration
+    /// colour }), a bot (no data, driven by the master) or the garage preview model. The master owns
+    /// health, damage, kills and score; what every client must see goes by RPC.
     /// </summary>
     public class Player : Photon.PunBehaviour
     {
@@ -36,6 +36,9 @@ namespace TanksMP
         const float AimAngle = 10f;         // bots fire when the enemy is within this angle
 
         private bool _isHuman;
+        private int _color;
+        private int _decoration;
+        private int _decorationMaterial;
         private TankTypeDefinition _definition;
         private int _health;
         private PlayerState _state;
@@ -51,6 +54,9 @@ namespace TanksMP
             {
                 CurrentLevel = (int)data[0];
                 _isHuman = (bool)data[1];
+                _color = (int)data[2];
+                _decoration = (int)data[3];
+                _decorationMaterial = (int)data[4];
             }
         }
 
@@ -59,6 +65,12 @@ namespace TanksMP
             GameManager gameManager = GameManager.GetInstance();
             _definition = Singleton<TanksLibrary>.Instance.GetTankDataForType(Type);
             _health = MaxHealth();
+
+            if (_isHuman)
+            {
+                Display.SetColor(_color);
+                Display.SetTankDecoration(_decoration, _decorationMaterial);
+            }
 
             if (photonView.isMine)
             {
@@ -431,6 +443,10 @@ namespace TanksMP
             _health = MaxHealth();
             _state = PlayerState.Play;
             SetVisible(true);
+            if (_isHuman)
+            {
+                Display.SetTankDecoration(_decoration, _decorationMaterial);
+            }
 
             if (this == gameManager.localPlayer)
             {
