@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Assets.Scripts.Data;
 using Host;
 using UnityEngine;
@@ -42,6 +43,8 @@ namespace Tests
             }
             PhotonNetwork.Disconnect();
             Engine.Reset();
+            // a new run counts the deaths between ads from zero
+            typeof(TanksMP.UnityAdsManager).GetField("_calls", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
             Scenes.RegisterPrefabs();
             Scenes.RegisterScenes();
             SceneManager.LoadScene(Scenes.Menu);
