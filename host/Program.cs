@@ -4,8 +4,10 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using Assets.Scripts.UI;
 using TanksMP;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -61,6 +63,10 @@ public static class Program
                 Click(path, words.ElementAtOrDefault(2), words.Length > 3 ? string.Join(" ", words.Skip(3)) : null);
                 Engine.Step();
                 break;
+            case "drag" when words.Length > 3:
+                Drag(path, float.Parse(words[2]), float.Parse(words[3]));
+                Engine.Step();
+                break;
             case "wait":
                 Engine.Run(float.Parse(path ?? "1"));
                 break;
@@ -82,7 +88,7 @@ public static class Program
                     Show(go, path.Trim('/'), 0);
                 break;
             default:
-                Console.WriteLine("commands: scene NAME | click PATH [METHOD [ARG]] | wait SECONDS | input NAME VALUE | show [PATH] | quit");
+                Console.WriteLine("commands: scene NAME | click PATH [METHOD [ARG]] | drag PATH FROM_X TO_X | wait SECONDS | input NAME VALUE | show [PATH] | quit");
                 break;
         }
     }
@@ -120,6 +126,24 @@ public static class Program
             }
             Console.WriteLine($"no method {method} at {path}");
         }
+    }
+
+    /// <summary>A horizontal drag over the object at path, sent to its drag handlers as Unity's event system sends it.</summary>
+    private static void Drag(string path, float fromX, float toX)
+    {
+        GameObject go = Find(path);
+        if (go == null || !go.activeInHierarchy)
+        {
+            Console.WriteLine((go == null ? "not found: " : "not active: ") + path);
+            return;
+        }
+        Component[] components = go.GetComponents<Component>();
+        foreach (IBeginDragHandler handler in components.OfType<IBeginDragHandler>())
+            handler.OnBeginDrag(new PointerEventData { position = new Vector2(fromX, 0f) });
+        foreach (IDragHandler handler in components.OfType<IDragHandler>())
+            handler.OnDrag(new PointerEventData { position = new Vector2(toX, 0f) });
+        foreach (IEndDragHandler handler in components.OfType<IEndDragHandler>())
+            handler.OnEndDrag(new PointerEventData { position = new Vector2(toX, 0f) });
     }
 
     /// <summary>Arguments for no or one given value, the rest optional; null when the method does not fit.</summary>
@@ -195,6 +219,8 @@ public static class Program
             line += $" slider={slider.value:0.00}";
         if (go.GetComponent<Toggle>() is Toggle toggle)
             line += toggle.isOn ? " [x]" : " [ ]";
+        if (go.GetComponent<TankPreview>() != null)
+            line += $" {{y rotation {go.transform.rotation.eulerAngles.y:0.0}}}";
         if (go.GetComponent<Player>() is Player player && PhotonNetwork.inRoom && player.GetView().viewID != 0)
             line += $" {{{player.GetView().GetName()}, team {player.GetView().GetTeamNew()}, at {go.transform.position.x:0.0} {go.transform.position.z:0.0}"
                     + (go.GetComponentInChildren<Renderer>()?.enabled == false ? ", destroyed}" : "}");

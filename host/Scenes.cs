@@ -136,6 +136,7 @@ public static class Scenes
         Set(new GameObject("TankPreview").AddComponent<TankPreview>(), "m_TankDrawingCamera", camera);
 
         Transform ui = new GameObject("UI").transform;
+        Add<TankDragPreview>("PreviewDrag", ui); // the area over the preview that turns it
 
         // Shared dialogs first, so the wiring finds the one of each.
         var confirm = Dialog<ConfirmDialog>("ConfirmDialog", ui);

@@ -8,6 +8,7 @@ using Assets.Scripts.UI.Garage;
 using Assets.Scripts.UI.Upgrade;
 using TanksMP;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -232,6 +233,29 @@ namespace Tests
 
             Restart();
             Assert.False(Find<PlayerLevelUpDialog>().gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void DraggingThePreviewTurnsItAndItSpinsOnTheDragsWay()
+        {
+            Transform preview = Find<TankPreview>().transform;
+            float yaw = preview.rotation.eulerAngles.y;
+            float Turned() => (preview.rotation.eulerAngles.y - yaw + 540f) % 360f - 180f;
+            Engine.Run(0.5f);
+            Assert.True(Turned() < 0f);
+
+            // leftwards from 100 to 0: factor 0.5 gives +50 degrees, then the spin goes that way
+            var drag = Engine.Find("UI/PreviewDrag").GetComponent<TankDragPreview>();
+            var end = new PointerEventData { position = new Vector2(0f, 0f) };
+            yaw = preview.rotation.eulerAngles.y;
+            drag.OnBeginDrag(new PointerEventData { position = new Vector2(100f, 0f) });
+            drag.OnDrag(end);
+            Assert.Equal(50f, Turned(), 2);
+
+            drag.OnEndDrag(end);
+            yaw = preview.rotation.eulerAngles.y;
+            Engine.Run(0.5f);
+            Assert.True(Turned() > 0f);
         }
 
         [Fact]

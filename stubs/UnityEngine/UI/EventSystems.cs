@@ -3,18 +3,21 @@ namespace UnityEngine.EventSystems
 {
     public interface IBeginDragHandler
     {
+        void OnBeginDrag(PointerEventData eventData);
     }
 
     public interface IDragHandler
     {
+        void OnDrag(PointerEventData eventData);
     }
 
     public interface IEndDragHandler
     {
+        void OnEndDrag(PointerEventData eventData);
     }
 
     public class PointerEventData
     {
-        public Vector2 position { get; }
+        public Vector2 position { get; set; }
     }
 }
