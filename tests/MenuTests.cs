@@ -62,6 +62,12 @@ namespace Tests
             Click("UI/ConfirmDialog/ConfirmButton");
             Assert.True(Progress.IsTankColorUnlocked(2));
             Assert.Equal(100, Progress.GoldAmount);
+
+            // a confirm answers once, with true
+            var answers = new System.Collections.Generic.List<bool>();
+            Find<ConfirmDialog>().Show(new Price(), answers.Add);
+            Click("UI/ConfirmDialog/ConfirmButton");
+            Assert.Equal(new[] { true }, answers);
         }
 
         [Fact]
@@ -101,6 +107,13 @@ namespace Tests
             Click("UI/GarageDialog/SaveButton");
             Assert.Equal(1, Progress.SelectedTankDecoration);
             Assert.Equal(1, Progress.GetSelectedMaterialForDecoration(1));
+
+            // saving a new tank colour in a later run keeps the decoration's colour
+            Restart();
+            Click("UI/GarageButton");
+            Item(GarageCategory.Color, 0).OnItemClick();
+            Click("UI/GarageDialog/SaveButton");
+            Assert.Equal(1, Progress.GetSelectedMaterialForDecoration(1));
         }
 
         [Fact]
@@ -139,6 +152,11 @@ namespace Tests
             Assert.True(Progress.IsTankUnlocked(1));
             Assert.Equal(1, Progress.SelectedTank);
             Assert.Equal(100, Progress.GoldAmount);
+
+            // leaving on a locked tank shows the saved selection again
+            panel.ChangeTank(1);
+            Click("UI/TankPreviewPanel/CloseButton");
+            Assert.Equal("Medium Tank", panel.CharacteristicPanel.TankName.text);
         }
 
         [Fact]
@@ -148,6 +166,9 @@ namespace Tests
             Click("UI/UpgradeDialog/UpgradeButton");
             Assert.Equal(1, Progress.GetTankLevel(0));
             Assert.Equal(800, Progress.GoldAmount);
+            // health 110 now, 120 at the next level
+            var health = Find<UpgradeDialog>().HealthItems;
+            Assert.True(health.NewProgressSlider.value > health.CurrentProgressSlider.value);
 
             // Level 2 takes 60 s.
             Click("UI/UpgradeDialog/UpgradeButton");

@@ -47,7 +47,7 @@ namespace Assets.Scripts.UI
                 _onConfrim(true);
             }
 
-            CloseModal();
+            base.CloseModal();
         }
 
         public override void CloseModal()

@@ -10,6 +10,7 @@ namespace Assets.Scripts.UI
 
         public void Show(string text)
         {
+            base.Show();
             Message.text = text;
         }
 

@@ -29,8 +29,7 @@ namespace Assets.Scripts.UI
         {
             base.Show();
 
-            // The opening tank is kept so CloseModal can restore it when the player leaves on a
-            // locked tank.
+            // Browsing starts from the saved selection.
             _startTankIndex = ProgressManager.Instance.SelectedTank;
             _selectedTankIndex = _startTankIndex;
             ShowLockedPanel(false);
@@ -97,11 +96,11 @@ namespace Assets.Scripts.UI
         public override void CloseModal()
         {
             // An unlocked tank is already the saved selection, so only a locked one reverts the
-            // model and stats to the opening tank.
+            // model and stats to the saved selection.
             if (!ProgressManager.Instance.IsTankUnlocked(_selectedTankIndex))
             {
-                TankPreview.Instance.LoadModelForTankIndex(_startTankIndex);
-                CharacteristicPanel.UpdateView(_startTankIndex);
+                TankPreview.Instance.LoadModelForTankIndex(ProgressManager.Instance.SelectedTank);
+                CharacteristicPanel.UpdateView(ProgressManager.Instance.SelectedTank);
             }
             UpgradeButton.SetActive(true);
             base.CloseModal();

@@ -204,7 +204,7 @@ namespace Assets.Scripts.UI.Game
             foreach (PhotonPlayer photonPlayer in PhotonNetwork.playerList)
             {
                 ScoreDialogItem item = Instantiate(ScoreItemPrefab);
-                item.Init(photonPlayer, RedTeamHeadText, BlueTeamHeadText, _isMine);
+                item.Init(photonPlayer, RedTeamHeadText, BlueTeamHeadText, photonPlayer.ID == PhotonNetwork.player.ID);
                 // Players who are not blue go to the red list.
                 item.transform.SetParent(item.Team.Type == TeamType.Blue ? BlueTeamParent : RedTeamParent, false);
             }

@@ -48,8 +48,8 @@ namespace Assets.Scripts.UI.Game
             foreach (PhotonPlayer photonPlayer in PhotonNetwork.playerList)
             {
                 ScoreDialogItem item = Instantiate<ScoreDialogItem>(ItemPrefab);
-                // Each row is told whether the local player's view belongs to this client.
-                item.Init(photonPlayer , RedCommandHead, BlueCommandHead, GameManager.GetInstance().localPlayer.photonView.isMine);
+                // Each row is told whether it is the local player's.
+                item.Init(photonPlayer , RedCommandHead, BlueCommandHead, photonPlayer.ID == PhotonNetwork.player.ID);
                 // Players who are not blue go to the red list.
                 item.transform.SetParent(item.Team.Type == TeamType.Blue ? BlueTeamParent : RedTeamParent, false);
                 _items.Add(item);

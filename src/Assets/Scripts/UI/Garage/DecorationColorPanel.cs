@@ -41,6 +41,7 @@ namespace Assets.Scripts.UI.Garage
         public void LoadColorsForDecoration(int decorationIndex)
         {
             Clear();
+            CurrentColorIndex = System.Math.Max(0, ProgressManager.Instance.GetSelectedMaterialForDecoration(decorationIndex));
 
             int colourQuantity = TanksLibrary.Instance.GetMaterialQuantityForIndex(decorationIndex);
 

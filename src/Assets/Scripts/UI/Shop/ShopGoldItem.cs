@@ -31,7 +31,7 @@ namespace Assets.Scripts.UI.Shop {
             CostLabel.text = itemToShow.Price.ToString();
             Sprite.sprite = itemToShow.GetImage();
 
-            _iapManager = GameObject.FindWithTag("IapManager").GetComponent<IAPManager>();
+            _iapManager = GameObject.FindWithTag("IapManager")?.GetComponent<IAPManager>();
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace Assets.Scripts.UI.Upgrade
         public void UpdateView(float startAmount, float currentLevelAmount, float addAmount, float maxAddAmount,
             bool isMax)
         {
-            float newAmount = startAmount + addAmount - currentLevelAmount;
+            float newAmount = startAmount + addAmount;
             float curAmouny = startAmount + currentLevelAmount;
             float maxAmount = startAmount + maxAddAmount;
 
