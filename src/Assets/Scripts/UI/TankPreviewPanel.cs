@@ -22,7 +22,6 @@ namespace Assets.Scripts.UI
         public CharacteriscticPanel CharacteristicPanel;
 
         private int _selectedTankIndex;
-        private int _startTankIndex;
 
         // Set start index
         public override void Show()
@@ -30,8 +29,7 @@ namespace Assets.Scripts.UI
             base.Show();
 
             // Browsing starts from the saved selection.
-            _startTankIndex = ProgressManager.Instance.SelectedTank;
-            _selectedTankIndex = _startTankIndex;
+            _selectedTankIndex = ProgressManager.Instance.SelectedTank;
             ShowLockedPanel(false);
             UpgradeButton.SetActive(false);
         }
